@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.UI;
+using DorsaLor.productEnum;
+using PlayFab;
+
+public class MainAdScene : MonoBehaviour
+{
+    public static MainAdScene _MAS;
+    public RectTransform currentPanel;
+
+    void Awake()
+    {
+        _MAS = this;
+    }
+	void Start () {
+	
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MapCell : MonoBehaviour {
+	public Transform cellTransform;
+	public HexCell hexCell = new HexCell ();
+}

@@ -1,0 +1,258 @@
+using System;
+using UnityEngine;
+using UnityEngine.Purchasing;
+
+public class Purchaser : MonoBehaviour, IStoreListener
+{
+    public static Purchaser _P;
+
+    // The Unity Purchasing system.
+    private static IStoreController m_StoreController;
+    // The store-specific Purchasing subsystems.
+    private static IExtensionProvider m_StoreExtensionProvider;
+
+    public static string kProductIDConsumable = "_coinsPack10000";
+    public static string kProductIDNonConsumable = "nonconsumable";
+    public static string kProductIDSubscription = "subscription";
+
+    public static string adremover = "adremover";
+    public static string energyinfinite = "energyinfinite";
+    public static string energy10 = "energy10";
+    public static string gems10 = "gems10";
+    public static string coins5000 = "coins5000";
+
+    // Apple App Store-specific product identifier for the subscription product.
+    private static string kProductNameAppleSubscription = "com.unity3d.subscription.new";
+
+    // Google Play Store-specific product identifier subscription product.
+    private static string kProductNameGooglePlaySubscription = "com.unity3d.subscription.original";
+
+
+    void Start()
+    {
+        // If we haven't set up the Unity Purchasing reference
+        if (m_StoreController == null)
+        {
+            // Begin to configure our connection to Purchasing
+            InitializePurchasing();
+        }
+
+        _P = this;
+    }
+
+    public void InitializePurchasing()
+    {
+        // If we have already connected to Purchasing ...
+        if (IsInitialized())
+        {
+            // ... we are done here.
+            return;
+        }
+
+        // Create a builder, first passing in a suite of Unity provided stores.
+        var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
+
+        // Add the products to sell / restore by way of their identifiers.
+        builder.AddProduct(energyinfinite, ProductType.NonConsumable);
+        builder.AddProduct(gems10, ProductType.Consumable);
+        builder.AddProduct(coins5000, ProductType.Consumable);
+
+        // Kick off the remainder of the set-up with an asynchrounous call, passing the configuration 
+        // and this class' instance. Expect a response either in OnInitialized or OnInitializeFailed.
+        UnityPurchasing.Initialize(this, builder);
+    }
+    public string GetTextPrice(string id) {
+        string str = m_StoreController.products.WithID(id).metadata.localizedPriceString;
+        return str;
+    }
+
+    private bool IsInitialized()
+    {
+        // Only say we are initialized if both the Purchasing references are set.
+        return m_StoreController != null && m_StoreExtensionProvider != null;
+    }
+
+
+    public void BuyConsumable()
+    {
+        // Buy the consumable product using its general identifier. Expect a response either 
+        // through ProcessPurchase or OnPurchaseFailed asynchronously.
+        BuyProductID(kProductIDConsumable);
+    }
+
+
+    public void BuyNonConsumable()
+    {
+        // Buy the non-consumable product using its general identifier. Expect a response either 
+        // through ProcessPurchase or OnPurchaseFailed asynchronously.
+        BuyProductID(kProductIDNonConsumable);
+    }
+
+
+    public void BuySubscription()
+    {
+        // Buy the subscription product using its the general identifier. Expect a response either 
+        // through ProcessPurchase or OnPurchaseFailed asynchronously.
+        BuyProductID(kProductIDSubscription);
+    }
+
+    public void BuyProductMyID(string id) {
+        BuyProductID(id);
+        if (InnapMenu._IM != null) {
+            InnapMenu._IM.InnapProcess();
+        }
+    }
+
+
+    private void BuyProductID(string productId)
+    {
+        // If Purchasing has been initialized ...
+        if (IsInitialized())
+        {
+            // ... look up the Product reference with the general product identifier and the Purchasing 
+            // system's products collection.
+            Product product = m_StoreController.products.WithID(productId);
+
+            // If the look up found a product for this device's store and that product is ready to be sold ... 
+            if (product != null && product.availableToPurchase)
+            {
+                Debug.Log(string.Format("Purchasing product asychronously: '{0}'", product.definition.id));
+                // ... buy the product. Expect a response either through ProcessPurchase or OnPurchaseFailed 
+                // asynchronously.
+                m_StoreController.InitiatePurchase(product);
+            }
+            // Otherwise ...
+            else
+            {
+                // ... report the fact the purchase must have failed.
+                Debug.Log("BuyProductID: FAIL. Not purchasing product, either is not found or is not available for purchase");
+            }
+        }
+        // Otherwise ...
+        else
+        {
+            // ... report the fact Purchasing has not succeeded initializing yet. Consider waiting longer or 
+            // retrying initiailization.
+            Debug.Log("BuyProductID FAIL. Not initialized.");
+        }
+    }
+
+
+    // Restore purchases previously made by this customer. Some platforms automatically restore purchases, like Google. 
+    // Apple currently requires explicit purchase restoration for IAP, conditionally displaying a password prompt.
+    public void RestorePurchases()
+    {
+        // If Purchasing has not yet been set up ...
+        if (!IsInitialized())
+        {
+            // ... report the situation and stop restoring. Consider either waiting longer, or retrying initialization.
+            Debug.Log("RestorePurchases FAIL. Not initialized.");
+            return;
+        }
+
+        // If we are running on an Apple device ... 
+        if (Application.platform == RuntimePlatform.IPhonePlayer ||
+            Application.platform == RuntimePlatform.OSXPlayer)
+        {
+            // ... begin restoring purchases
+            Debug.Log("RestorePurchases started ...");
+
+            // Fetch the Apple store-specific subsystem.
+            var apple = m_StoreExtensionProvider.GetExtension<IAppleExtensions>();
+            // Begin the asynchronous process of restoring purchases. Expect a confirmation response in 
+            // the Action<bool> below, and ProcessPurchase if there are previously purchased products to restore.
+            apple.RestoreTransactions((result) => {
+                // The first phase of restoration. If no more responses are received on ProcessPurchase then 
+                // no purchases are available to be restored.
+                Debug.Log("RestorePurchases continuing: " + result + ". If no further messages, no purchases available to restore.");
+                if (InnapMenu._IM != null) {
+                    InnapMenu._IM.UpdateCash();
+                }
+            });
+        }
+        // Otherwise ...
+        else
+        {
+            // We are not running on an Apple device. No work is necessary to restore purchases.
+            Debug.Log("RestorePurchases FAIL. Not supported on this platform. Current = " + Application.platform);
+        }
+    }
+
+
+    //  
+    // --- IStoreListener
+    //
+
+    public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
+    {
+        // Purchasing has succeeded initializing. Collect our Purchasing references.
+        Debug.Log("OnInitialized: PASS");
+
+        // Overall Purchasing system, configured with products for this application.
+        m_StoreController = controller;
+        // Store specific subsystem, for accessing device-specific store features.
+        m_StoreExtensionProvider = extensions;
+    }
+
+
+    public void OnInitializeFailed(InitializationFailureReason error)
+    {
+        // Purchasing set-up has not succeeded. Check error for reason. Consider sharing this reason with the user.
+        Debug.Log("OnInitializeFailed InitializationFailureReason:" + error);
+    }
+
+
+    public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args)
+    {
+            
+        // The infinite energy product has been purchased by this user.
+        if (String.Equals(args.purchasedProduct.definition.id, energyinfinite, StringComparison.Ordinal)) {
+            Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));
+            GameMem._GM.SetOptSaves(OptTypes.IE, 2201);
+            if (InnapMenu._IM != null) {
+                InnapMenu._IM.UpdateCash();
+            }
+        }
+        else if (String.Equals(args.purchasedProduct.definition.id, gems10, StringComparison.Ordinal)) {
+            Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));
+            StatsManager._ST.AddGems(10, StatsManager.TypeCollect.INNAP);
+            if (InnapMenu._IM != null) {
+                InnapMenu._IM.UpdateCash();
+            }
+            SoundList._SL.PlaySound(0);
+        }
+        else if (String.Equals(args.purchasedProduct.definition.id, coins5000, StringComparison.Ordinal)) {
+            Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));
+            StatsManager._ST.AddCoins(5000, StatsManager.TypeCollect.INNAP);
+            if (InnapMenu._IM != null) {
+                InnapMenu._IM.UpdateCash();
+            }
+            SoundList._SL.PlaySound(0);
+        }
+        // Or ... an unknown product has been purchased by this user.
+        else {
+            Debug.Log(string.Format("ProcessPurchase: FAIL. Unrecognized product: '{0}'", args.purchasedProduct.definition.id));
+        }
+
+        // Return a flag indicating whether this product has completely been received, or if the application needs 
+        // to be reminded of this purchase at next app launch. Use PurchaseProcessingResult.Pending when still 
+        // saving purchased products to the cloud, and when that save is delayed. 
+        LoadSave._LS.SavePlayer(string.Empty);
+        if (InnapMenu._IM != null) {
+            InnapMenu._IM.innapState = InnapMenu.InnapState.COMPLETE;
+        }
+
+        return PurchaseProcessingResult.Complete;
+    }
+
+
+    public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason)
+    {
+        // A product purchase attempt did not succeed. Check failureReason for more detail. Consider sharing 
+        // this reason with the user to guide their troubleshooting actions.
+        Debug.Log(string.Format("OnPurchaseFailed: FAIL. Product: '{0}', PurchaseFailureReason: {1}", product.definition.storeSpecificId, failureReason));
+        if (InnapMenu._IM != null) {
+            InnapMenu._IM.innapState = InnapMenu.InnapState.FAIL;
+        }
+    }
+}

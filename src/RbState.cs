@@ -1,0 +1,13 @@
+using System;
+using System.Xml.Serialization;
+using UnityEngine;
+
+[System.Serializable]
+public class RbState
+{
+    public Vector3 pos;
+    public Vector3 vel;
+    public int tick;
+
+    public RbState() { }
+}
