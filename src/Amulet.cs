@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using DorsaLor.productEnum;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
@@ -83,7 +82,7 @@ public class Amulet : MonoBehaviour
         {
             SetSprite(s);
             SetParticles();
-            SoundList._SL.PlaySound(Sound.btnShine);
+            SoundList._SL.PlaySound(SoundList.Sounds.btnShine);
             return GetActiveSlotID();
         }
         return -1;

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using uTools;
 using Facebook.Unity;
 using UnityEngine.Advertisements;
-using Stores;
 using UnityEngine.Purchasing;
 
 public class IntroMenu : MonoBehaviour

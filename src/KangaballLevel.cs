@@ -103,7 +103,7 @@ public class KangaballLevel : MonoBehaviour
             }
             yield return null;
         }
-        SoundList._SL.PlaySound(SoundList.Sound.Whoosh);
+        SoundList._SL.PlaySound(SoundList.Sounds.Whoosh);
 
         var ball = GameObject.Instantiate(ballPrefab) as GameObject;
         objs.Add(ball);

@@ -6,8 +6,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Holoville.HOTween;
-using Holoville.HOTween.Core;
 
 public class KangaballLevelGen : MonoBehaviour
 {

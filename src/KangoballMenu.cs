@@ -6,8 +6,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using Holoville.HOTween;
-using Holoville.HOTween.Core;
 
 public class KangoballMenu : MonoBehaviour {
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DorsaLor.productEnum;
 using PlayFab;
 
 public class MainAdScene : MonoBehaviour

@@ -57,7 +57,7 @@ public class PlayFabManager : MonoBehaviour {
 						int fbID = 0;
 						FacebookAPI._FB.friendsList[fbID].onCheck = true;
 						GetPlayerData(fbID);
-						if(KangaballChallenge._KC.callState != ChallengeStates.NO_CALL) inboxTime = 2.0f;
+						if(KangaballChallenge._KC.callState != KangaballChallenge.CallState.NONE) inboxTime = 2.0f;
 						else inboxTime = 5.0f;
 				}
 

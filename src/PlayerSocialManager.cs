@@ -112,7 +112,7 @@ public class PlayerSocialManager : MonoBehaviour {
 		t.FindChild("NoticeChallengePanel/Image").GetComponent<uTweenPosition>().duration = 0.5f;
 		
 		
-		SoundList._SL.PlaySound((int)SoundType.NOTIFY);
+		SoundList._SL.PlaySound((int)SoundList.Sounds.NOTIFY);
 		t.FindChild("NoticeChallengePanel/Image").GetComponent<uTweenPosition>().Play( PlayDirection.Forward);
 
 		
@@ -153,7 +153,7 @@ public class PlayerSocialManager : MonoBehaviour {
 		t.FindChild("NoticeOnlinePanel/Image").GetComponent<uTweenPosition>().duration = 0.5f;
 		
 		
-		SoundList._SL.PlaySound((int)SoundType.NOTIFY);
+		SoundList._SL.PlaySound((int)SoundList.Sounds.NOTIFY);
 		t.FindChild("NoticeOnlinePanel/Image").GetComponent<uTweenPosition>().Play( PlayDirection.Forward);
 		
 

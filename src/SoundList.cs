@@ -96,4 +96,14 @@ public class SoundList : MonoBehaviour {
         if (_music.isPlaying == false)
             _music.Play();
     }
+    public enum Sounds {
+        btnShine = 24,
+        Whoosh,
+        NOTIFY,
+        Say,
+        Say2
+    }
+    public void PlaySound(Sounds s) {
+        PlaySound((int)s);
+    }
 }

@@ -38,7 +38,7 @@ public class TaskManager2 : MonoBehaviour {
 
     public int GetLeft(Task2 task) {
         int currentStat = 0;
-        if (GameManager._GM != null && task.tempStat != TempStatsNames.NONE) {
+        if (GameManager._GM != null && task.tempStat != SessionStats.NONE) {
             currentStat += GameManager._GM.GetTempStats(task.tempStat);
         }
         if (!task.oneSession) {

@@ -1,0 +1,6 @@
+public enum AdMode
+{
+	NO_ADS,
+	INTERSTITIAL,
+	INTERSTITIAL_REWARDED
+}

@@ -1,0 +1,7 @@
+public enum AdProviders
+{
+	MAIN,
+	UAD,
+	CHARTBOOST,
+	ANY
+}

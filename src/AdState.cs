@@ -1,0 +1,9 @@
+public enum AdState
+{
+	NONE,
+	FAILED,
+	CANCEL,
+	CLOSED,
+	CLICKED,
+	COMPLETE
+}

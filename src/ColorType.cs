@@ -1,0 +1,9 @@
+public enum ColorType
+{
+	DARK,
+	FOREST_SKY,
+	FOREST_SKYFOG,
+	CAVE_SKYFOG,
+	JUNGLE_SKYFOG,
+	MOON_SKY
+}

@@ -1,0 +1,10 @@
+public enum FlyPrizeType
+{
+	BALL,
+	POTS,
+	RHINO,
+	RANDOM,
+	ENEMY,
+	BIRD,
+	GEM
+}

@@ -1,0 +1,7 @@
+public enum KangaballMessageType
+{
+	CALL_CHALLENGE,
+	ACCEPT_CHALLENGE,
+	DECLINE_CHALLENGE,
+	RECORDED_BALL
+}

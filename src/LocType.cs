@@ -1,0 +1,9 @@
+public enum LocType
+{
+	ITEMS,
+	ITEMS_DESC,
+	ITEMS_LEVEL_DESC,
+	MESSAGES,
+	TASKS,
+	STATS
+}

@@ -1,0 +1,14 @@
+public enum MapCellType
+{
+	NONE,
+	WATER,
+	FOREST,
+	JUNGLE,
+	CAVE,
+	FIELD,
+	ICE,
+	SAND,
+	JUNGLE_MOUNT,
+	JUNGLE_VOLCANO,
+	MOON
+}

@@ -1,0 +1,4 @@
+public enum MapObjectType
+{
+	ROCKET_PART
+}

@@ -1,0 +1,7 @@
+public enum ObstacleTypes
+{
+	CLEAR,
+	HOLES,
+	STONES,
+	ENEMIES
+}

@@ -1,0 +1,5 @@
+public enum OptTypes
+{
+	FIRSTRUN,
+	IE
+}

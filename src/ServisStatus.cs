@@ -1,0 +1,6 @@
+public enum ServisStatus
+{
+	NONE,
+	INIT,
+	FAILED
+}

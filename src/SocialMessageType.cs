@@ -1,0 +1,10 @@
+public enum SocialMessageType
+{
+	CHALLENGE,
+	GIFT,
+	TEXT,
+	LEAVE_GROUP,
+	NEW_MEMBER_IN_GROUP,
+	ENERGY_GIFT,
+	K_CHALLENGE
+}

@@ -1,0 +1,6 @@
+[System.Serializable]
+public class StuffEffects
+{
+	public int id;
+	public bool active;
+}

@@ -1,0 +1,5 @@
+public enum TaskTypes
+{
+	DO_X,
+	INC_X
+}

@@ -1,0 +1,6 @@
+public enum TimeForType
+{
+	BIRD,
+	RHINO,
+	PARACHUTE
+}

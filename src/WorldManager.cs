@@ -1,0 +1,90 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+
+public class WorldManager : MonoBehaviour
+{
+	public static WorldManager _WM;
+
+	public string currentWorldName = "map_00";
+
+	public Dictionary<string, HexCell[,]> worldsList = new Dictionary<string, HexCell[,]>();
+	public Dictionary<string, WorldPlayer> worldsPlayersList = new Dictionary<string, WorldPlayer>();
+
+	public HexCell[,] world;
+	public WorldPlayer worldPlayer;
+
+	void Awake()
+	{
+		_WM = this;
+	}
+
+	public void LoadWorld(string name)
+	{
+		currentWorldName = name;
+		HexMapGen._HMG.LoadWorld(name);
+		SuitsManager._SM.SetCurrentTheme(worldPlayer.currentCell.cellType == MapCellType.MOON ? SuitsManager.SuitTheme.SPACE : SuitsManager.SuitTheme.DEFAULT);
+	}
+
+	public void SetCurrentWorld(string name)
+	{
+		currentWorldName = name;
+		world = worldsList[name];
+		worldPlayer = worldsPlayersList[name];
+	}
+
+	public MapCell[,] HexCellToMapCell(HexCell[,] cells)
+	{
+		int w = cells.GetLength(0);
+		int h = cells.GetLength(1);
+		MapCell[,] mapCells = new MapCell[w, h];
+		for (int y = 0; y < h; y++)
+		{
+			for (int x = 0; x < w; x++)
+			{
+				MapCell mc = new MapCell();
+				mc.hexCell = cells[x, y];
+				mapCells[x, y] = mc;
+			}
+		}
+		return mapCells;
+	}
+
+	public void CreatePlayer(CellCoords startCell)
+	{
+		MapCell[,] cells = HexMapGen._HMG.worldCells;
+		int w = cells.GetLength(0);
+		int h = cells.GetLength(1);
+		world = new HexCell[w, h];
+		for (int y = 0; y < h; y++)
+		{
+			for (int x = 0; x < w; x++)
+			{
+				world[x, y] = cells[x, y].hexCell;
+			}
+		}
+
+		worldPlayer = new WorldPlayer();
+		worldPlayer.currentCell = world[startCell.x, startCell.y];
+		worldPlayer.currentCell.hide = false;
+		worldPlayer.currentCell.locked = false;
+
+		worldsList[currentWorldName] = world;
+		worldsPlayersList[currentWorldName] = worldPlayer;
+	}
+
+	public static string GetMapTypeName(MapCellType type)
+	{
+		return type.ToString();
+	}
+
+	public int IsAvaibleCells()
+	{
+		throw new NotImplementedException();
+	}
+
+	public void SwitchWorld()
+	{
+		throw new NotImplementedException();
+	}
+}

@@ -1,0 +1,55 @@
+// Stand-in for ChartboostSDK (Chartboost ads SDK for Unity): the static interstitial and rewarded-video calls, the
+// rewarded-video events AdManager subscribes to, CBLocation and CBImpressionError. Interstitials are always ready and
+// show nothing; no rewarded video is ready yet: showing one reports didFailToLoadRewardedVideo.
+using System;
+
+namespace ChartboostSDK {
+	public class CBLocation {
+		public static readonly CBLocation Default = new CBLocation("Default");
+
+		readonly string name;
+
+		CBLocation(string name) {
+			this.name = name;
+		}
+
+		public override string ToString() {
+			return name;
+		}
+	}
+
+	public enum CBImpressionError { NoAdFound }
+
+#pragma warning disable CS0067
+	public static class Chartboost {
+		public static event Action<CBLocation, CBImpressionError> didFailToLoadRewardedVideo;
+		public static event Action<CBLocation> didDismissRewardedVideo;
+		public static event Action<CBLocation> didCloseRewardedVideo;
+		public static event Action<CBLocation> didClickRewardedVideo;
+		public static event Action<CBLocation> didCacheRewardedVideo;
+		public static event Func<CBLocation, bool> shouldDisplayRewardedVideo;
+		public static event Action<CBLocation, int> didCompleteRewardedVideo;
+		public static event Action<CBLocation> didDisplayRewardedVideo;
+
+		public static bool hasInterstitial(CBLocation location) {
+			return true;
+		}
+
+		public static void cacheInterstitial(CBLocation location) {
+		}
+
+		public static void showInterstitial(CBLocation location) {
+		}
+
+		public static bool hasRewardedVideo(CBLocation location) {
+			return false;
+		}
+
+		public static void cacheRewardedVideo(CBLocation location) {
+		}
+
+		public static void showRewardedVideo(CBLocation location) {
+			if (didFailToLoadRewardedVideo != null) didFailToLoadRewardedVideo(location, CBImpressionError.NoAdFound);
+		}
+	}
+}
