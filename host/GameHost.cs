@@ -29,11 +29,13 @@ public class GameHost
         Console.WriteLine("Scene: " + EngineLoop.CurrentScene);
     }
 
+    // A scene is host/Scenes/<scene>.json plus any <scene>.<part>.json beside it, built together.
     static bool BuildScene(string name)
     {
-        var file = Path.Combine(ScenesFolder, name + ".json");
-        if (!File.Exists(file)) return false;
-        ObjectDescription.BuildScene(File.ReadAllText(file));
+        var files = Directory.GetFiles(ScenesFolder, name + ".json").Concat(Directory.GetFiles(ScenesFolder, name + ".*.json").OrderBy(f => f)).ToList();
+        if (files.Count == 0) return false;
+        var objects = files.SelectMany(f => Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(f)));
+        ObjectDescription.BuildScene(new Newtonsoft.Json.Linq.JArray(objects).ToString());
         return true;
     }
 
