@@ -14,12 +14,19 @@ public static class HostRun
 
     public static string Run(string saveFolder, params string[] commands)
     {
+        return Run(saveFolder, new string[0], commands);
+    }
+
+    // env: settings for the host's process, each "NAME=value".
+    public static string Run(string saveFolder, string[] env, params string[] commands)
+    {
         var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll"))
         {
             RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
             WorkingDirectory = AppContext.BaseDirectory,
         };
         info.Environment["GAME_DATA_DIR"] = saveFolder;
+        foreach (var e in env) info.Environment[e.Substring(0, e.IndexOf('='))] = e.Substring(e.IndexOf('=') + 1);
         using var process = Process.Start(info);
         var error = process.StandardError.ReadToEndAsync();
         foreach (var c in commands) process.StandardInput.WriteLine(c);

@@ -1,7 +1,10 @@
 // Stand-in for ChartboostSDK (Chartboost ads SDK for Unity): the static interstitial and rewarded-video calls, the
-// rewarded-video events AdManager subscribes to, CBLocation and CBImpressionError. Interstitials are always ready and
-// show nothing; no rewarded video is ready yet: showing one reports didFailToLoadRewardedVideo.
+// rewarded-video events AdManager subscribes to, CBLocation and CBImpressionError. Ads are always cached: an interstitial
+// shows at once; a rewarded video asks shouldDisplayRewardedVideo, is displayed, completes after 3 s of game time
+// (didCompleteRewardedVideo) and is closed half a second later (didDismissRewardedVideo, didCloseRewardedVideo).
 using System;
+using UnityEngine;
+using UnityEngine.Advertisements;
 
 namespace ChartboostSDK {
 	public class CBLocation {
@@ -39,17 +42,26 @@ namespace ChartboostSDK {
 		}
 
 		public static void showInterstitial(CBLocation location) {
+			Debug.Log("Chartboost shows an interstitial at " + location);
 		}
 
 		public static bool hasRewardedVideo(CBLocation location) {
-			return false;
+			return true;
 		}
 
 		public static void cacheRewardedVideo(CBLocation location) {
 		}
 
 		public static void showRewardedVideo(CBLocation location) {
-			if (didFailToLoadRewardedVideo != null) didFailToLoadRewardedVideo(location, CBImpressionError.NoAdFound);
+			if (shouldDisplayRewardedVideo != null && !shouldDisplayRewardedVideo(location)) return;
+			if (didDisplayRewardedVideo != null) didDisplayRewardedVideo(location);
+			ServiceClock.After(3f, () => {
+				if (didCompleteRewardedVideo != null) didCompleteRewardedVideo(location, 1);
+				ServiceClock.After(0.5f, () => {
+					if (didDismissRewardedVideo != null) didDismissRewardedVideo(location);
+					if (didCloseRewardedVideo != null) didCloseRewardedVideo(location);
+				});
+			});
 		}
 	}
 }

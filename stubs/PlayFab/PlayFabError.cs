@@ -1,14 +1,16 @@
 // Stand-in for PlayFab.PlayFabError and PlayFab.PlayFabErrorCode (PlayFab client SDK): what an error callback receives.
+// The codes are those the game tests and those the stand-in's server answers with.
 using System.Collections.Generic;
 
 namespace PlayFab {
 	public enum PlayFabErrorCode {
-		ServiceUnavailable,
 		InvalidParams,
 		InvalidUsername,
 		AccountNotFound,
 		AccountBanned,
-		InvalidUsernameOrPassword
+		InvalidUsernameOrPassword,
+		NotAuthenticated,
+		CloudScriptNotFound
 	}
 
 	public class PlayFabError {

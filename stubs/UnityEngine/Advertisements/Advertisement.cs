@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Advertisements (Unity Ads), which the game's uAd wrapper calls: readiness and Show with a
-// result callback. No ad is ready yet: IsReady answers false and Show reports ShowResult.Failed.
+// result callback. Every placement is ready; a shown ad plays for 3 s of game time and then reports ShowResult.Finished.
 using System;
 
 namespace UnityEngine.Advertisements {
@@ -11,11 +11,14 @@ namespace UnityEngine.Advertisements {
 
 	public static class Advertisement {
 		public static bool IsReady(string placementId) {
-			return false;
+			return true;
 		}
 
 		public static void Show(string placementId, ShowOptions options) {
-			if (options != null && options.resultCallback != null) options.resultCallback(ShowResult.Failed);
+			Debug.Log("Unity Ads shows " + placementId);
+			ServiceClock.After(3f, () => {
+				if (options.resultCallback != null) options.resultCallback(ShowResult.Finished);
+			});
 		}
 	}
 }

@@ -164,7 +164,7 @@ namespace UnityEngine
                 return p;
             }
         }
-        static readonly JsonSerializerSettings settings = new JsonSerializerSettings { ContractResolver = new UnityContract() };
+        static readonly JsonSerializerSettings settings = new JsonSerializerSettings { ContractResolver = new UnityContract(), ObjectCreationHandling = ObjectCreationHandling.Replace };
         public static T FromJson<T>(string json) { return JsonConvert.DeserializeObject<T>(json, settings); }
         public static object FromJson(string json, Type type) { return JsonConvert.DeserializeObject(json, type, settings); }
         public static void FromJsonOverwrite(string json, object target) { JsonConvert.PopulateObject(json, target, settings); }

@@ -1,8 +1,10 @@
 // Stand-in for UnityEngine.Purchasing (Unity IAP): the builder, the store listener the game's Purchaser implements, the
 // controller with its products, and the Apple restore extension. Initialize answers OnInitialized with the added products
-// and a price text; a restore finds nothing to restore; a purchase is not answered yet.
+// and a price text; a restore finds nothing to restore; every purchase is declined: OnPurchaseFailed a second of game time
+// later. Nothing here can make a purchase pay.
 using System;
 using System.Collections.Generic;
+using UnityEngine.Advertisements;
 
 namespace UnityEngine.Purchasing {
 	public enum ProductType { Consumable, NonConsumable }
@@ -81,7 +83,7 @@ namespace UnityEngine.Purchasing {
 
 	public static class UnityPurchasing {
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder) {
-			var store = new Store();
+			var store = new Store { listener = listener };
 			foreach (var d in builder.products)
 				store.products.all.Add(new Product { definition = d, metadata = new ProductMetadata { localizedPriceString = "$0.99" }, availableToPurchase = true });
 			listener.OnInitialized(store, store);
@@ -89,8 +91,10 @@ namespace UnityEngine.Purchasing {
 
 		class Store : IStoreController, IExtensionProvider, IAppleExtensions {
 			public ProductCollection products { get; } = new ProductCollection();
+			public IStoreListener listener;
 
 			public void InitiatePurchase(Product product) {
+				ServiceClock.After(1f, () => listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined));
 			}
 
 			public T GetExtension<T>() {

@@ -1,0 +1,51 @@
+using Xunit;
+
+public class AdsTests
+{
+    const string Overlay = "InnapMenu.transform.parent.children.1.children.0.gameObject.components.1";
+
+    [Fact]
+    public void BuyingGemsShowsTheWaitThenTheFailureAndPaysNothing()
+    {
+        var output = HostRun.Run(HostRun.NewSaveFolder(),
+            "call IntroMenu.ToggleState INNAP",
+            "print InnapMenu.transform.children.0.children.0.children.0.children.1.children.0.children.0.gameObject.components.1",
+            "call InnapMenu.Gems10", "print " + Overlay, "seconds 1.1", "print " + Overlay, "tap Fire1",
+            "call InnapMenu.EnergyInfinite", "seconds 1.1", "tap Fire1",
+            "call StatsManager.GetStats MAIN_GEMS", "call GameMem.GetOptSaves IE", "print InnapMenu.innapState");
+
+        Assert.Contains("components.1 = $0.99", output);
+        Assert.Contains(Overlay + " = Please wait!", output);
+        Assert.Contains(Overlay + " = Check your internet connection!", output);
+        Assert.Contains("StatsManager.GetStats -> 0", output);
+        Assert.Contains("GameMem.GetOptSaves -> 0", output);
+        Assert.Contains("InnapMenu.innapState = NONE", output);
+    }
+
+    [Fact]
+    public void AdsAlternateAndARewardedVideoRefillsEnergy()
+    {
+        var output = HostRun.Run(HostRun.NewSaveFolder(),
+            "call AdManager.DecodeSettingsString {mode:1,providers:[2],parts:[100],interval:20}",
+            "call AdManager.ShowIt", "call AdManager.ShowIt", "seconds 20", "call AdManager.ShowIt",
+            "call EnergyManager2.GetEnergy", "call EnergyManager2.GetEnergy", "call EnergyManager2.GetEnergy",
+            "call EnergyManager2.GetEnergy", "call EnergyManager2.GetEnergy", "call IntroMenu.GOButton",
+            "call AdManager.IsRewarded", "call IntroMenu.GetRewardedEnergy", "seconds 3.5",
+            "call AdManager.GetReward", "print IntroMenu.energyText");
+
+        Assert.Contains("Show uAD", output);
+        Assert.Contains("Show Chartboost", output);
+        Assert.Contains("AdManager.IsRewarded -> [CHARTBOOST]", output);
+        Assert.Contains("didCompleteRewardedVideo", output);
+        Assert.Contains("AdManager.GetReward -> True", output);
+        Assert.Contains("IntroMenu.energyText = 5", output);
+    }
+
+    [Fact]
+    public void MenuStatesAreSentAsAnalyticsEvents()
+    {
+        var output = HostRun.Run(HostRun.NewSaveFolder(), "call IntroMenu.ToggleState MAP");
+
+        Assert.Contains("Analytics event: New Menu State >MAP", output);
+    }
+}
