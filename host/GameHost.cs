@@ -62,8 +62,9 @@ public class GameHost
                 case "axis": UnityEngine.Input.SetAxis(args[0], Float(args[1])); break;
                 case "scene": EngineLoop.LoadScene(args[0]); EngineLoop.Frame(); Console.WriteLine("Scene: " + EngineLoop.CurrentScene); break;
                 case "find": Find(args[0]); break;
+                case "text": Console.WriteLine(args[0] + " = " + Show(ScenePath(args[0]).GetComponent<Text>())); break;
                 case "quit": EngineLoop.QuitRequested = true; break;
-                default: Console.WriteLine("Unknown command: " + cmd + " (frames, seconds, call, set, print, press, release, tap, mouse, axis, scene, find, quit)"); break;
+                default: Console.WriteLine("Unknown command: " + cmd + " (frames, seconds, call, set, print, text, press, release, tap, mouse, axis, scene, find, quit)"); break;
             }
         }
         catch (Exception ex)
@@ -196,9 +197,17 @@ public class GameHost
         }
     }
 
+    // An object of the scene by its "root/child/..." path, inactive ones too.
+    static GameObject ScenePath(string path)
+    {
+        var parts = path.Split(new[] { '/' }, 2);
+        var root = Resources.FindObjectsOfTypeAll(typeof(GameObject)).Cast<GameObject>().First(g => g.name == parts[0] && g.transform.parent == null);
+        return parts.Length == 1 ? root : root.transform.Find(parts[1]).gameObject;
+    }
+
     static void Find(string path)
     {
-        var go = GameObject.Find(path);
+        var go = ScenePath(path);
         Console.WriteLine(Show(go) + ": " + string.Join(", ", go.GetComponents<Component>().Select(c => c.GetType().Name)));
         foreach (Transform child in go.transform) Console.WriteLine("  " + Show(child.gameObject));
     }

@@ -2,19 +2,19 @@ using Xunit;
 
 public class AdsTests
 {
-    const string Overlay = "InnapMenu.transform.parent.children.1.children.0.gameObject.components.1";
+    const string Overlay = "InnapPanel/InnapBlockPanel/Text";
 
     [Fact]
     public void BuyingGemsShowsTheWaitThenTheFailureAndPaysNothing()
     {
         var output = HostRun.Run(HostRun.NewSaveFolder(),
             "call IntroMenu.ToggleState INNAP",
-            "print InnapMenu.transform.children.0.children.0.children.0.children.1.children.0.children.0.gameObject.components.1",
-            "call InnapMenu.Gems10", "print " + Overlay, "seconds 1.1", "print " + Overlay, "tap Fire1",
+            "text \"InnapPanel/InnapMenu/Scroll View/Viewport/Panel/10Gems/Panel/Text (1)\"",
+            "call InnapMenu.Gems10", "text " + Overlay, "seconds 1.1", "text " + Overlay, "tap Fire1",
             "call InnapMenu.EnergyInfinite", "seconds 1.1", "tap Fire1",
             "call StatsManager.GetStats MAIN_GEMS", "call GameMem.GetOptSaves IE", "print InnapMenu.innapState");
 
-        Assert.Contains("components.1 = $0.99", output);
+        Assert.Contains("Text (1) = $0.99", output);
         Assert.Contains(Overlay + " = Please wait!", output);
         Assert.Contains(Overlay + " = Check your internet connection!", output);
         Assert.Contains("StatsManager.GetStats -> 0", output);
