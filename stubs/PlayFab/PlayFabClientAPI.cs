@@ -58,7 +58,7 @@ namespace PlayFab {
 
 		public static void GetPlayFabIDsFromFacebookIDs(GetPlayFabIDsFromFacebookIDsRequest request, Action<GetPlayFabIDsFromFacebookIDsResult> resultCallback, Action<PlayFabError> errorCallback) {
 			Answer(() => {
-				var me = PlayFabServer.Me;
+				_ = PlayFabServer.Me;
 				return new GetPlayFabIDsFromFacebookIDsResult();
 			}, resultCallback, errorCallback);
 		}
@@ -114,7 +114,7 @@ namespace PlayFab {
 
 		public static void WritePlayerEvent(WriteClientPlayerEventRequest request, Action<WriteEventResponse> resultCallback, Action<PlayFabError> errorCallback) {
 			Answer(() => {
-				var me = PlayFabServer.Me;
+				_ = PlayFabServer.Me;
 				return new WriteEventResponse();
 			}, resultCallback, errorCallback);
 		}
