@@ -69,6 +69,7 @@ public class EnergyManager2 : MonoBehaviour {
                 SetStartCalcTime();
             }
             mainState.energy--;
+            SaveEnergyState(mainState);
             if (!tickTok) {
                 StartCoroutine(TikTak());
             }
@@ -83,13 +84,14 @@ public class EnergyManager2 : MonoBehaviour {
         int restorePointAmount = (int)(delta / timeGen);
         if (restorePointAmount == 0) {
             if (delta % 10 == 0) {
-                EnergyState2 ss = new EnergyState2(mainState.energy, mainState.startCalcTime - delta);
+                EnergyState2 ss = new EnergyState2(mainState.energy, mainState.startCalcTime);
                 SaveEnergyState(ss);
             }
             return mainState.energy;
         } else {
-            mainState.startCalcTime = GetTotalSeconds();
+            mainState.startCalcTime += restorePointAmount * timeGen;
             mainState.energy = Mathf.Clamp(mainState.energy + restorePointAmount, 0, max);
+            SaveEnergyState(mainState);
             if (mainState.energy == max) return mainState.energy;
             return mainState.energy;
         }

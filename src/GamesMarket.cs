@@ -18,26 +18,28 @@ public class GamesMarket : MonoBehaviour
 	void CreateMarket()
 	{
 		marketList = new List<ShopItem>();
-		AddItem("magnet", 0, 1500, 0, new int[0], new int[0], new int[] { 2 });
-		AddItem("parachute", 0, 2000, 0, new int[0], new int[0], new int[] { 3 });
-		AddItem("hearts", 3, 0, 0, new int[] { 1000, 2500, 5000 }, new int[] { 0, 0, 0 }, new int[] { 1, 3, 5 });
-		AddItem("aboBalls", 3, 0, 0, new int[] { 800, 2000, 4000 }, new int[] { 0, 0, 0 }, new int[] { 2, 4, 6 });
-		AddItem("aboMoney", 3, 0, 0, new int[] { 800, 2000, 4000 }, new int[] { 0, 0, 0 }, new int[] { 2, 4, 6 });
-		AddItem("bonusCoins", 3, 0, 0, new int[] { 1000, 2500, 5000 }, new int[] { 0, 0, 0 }, new int[] { 3, 5, 7 });
-		AddItem("ballsMagnet", 3, 0, 0, new int[] { 700, 1500, 3000 }, new int[] { 0, 0, 0 }, new int[] { 1, 3, 5 });
-		AddItem("doubleJump", 2, 0, 0, new int[] { 2500, 6000 }, new int[] { 0, 0 }, new int[] { 1, 4 });
-		AddItem("rhino", 3, 0, 0, new int[] { 1200, 3000, 6000 }, new int[] { 0, 0, 0 }, new int[] { 3, 5, 7 });
-		AddItem("bird", 3, 0, 0, new int[] { 1200, 3000, 6000 }, new int[] { 0, 0, 0 }, new int[] { 4, 6, 8 });
-		AddItem("eye", 3, 0, 0, new int[] { 1000, 2500, 5000 }, new int[] { 0, 0, 0 }, new int[] { 2, 4, 6 });
-		AddItem("amuletSlots", 5, 0, 0, new int[] { 0, 0, 0, 0, 0 }, new int[] { 5, 10, 20, 40, 80 }, new int[0]);
+		AddItem("magnet", 3, 0, 1500, 0, new int[0], new int[0], new int[] { 2 });
+		AddItem("parachute", 4, 0, 2000, 0, new int[0], new int[0], new int[] { 3 });
+		AddItem("hearts", 1, 3, 0, 0, new int[] { 1000, 2500, 5000 }, new int[] { 0, 0, 0 }, new int[] { 1, 1, 3 });
+		AddItem("aboBalls", 5, 3, 0, 0, new int[] { 800, 2000, 4000 }, new int[] { 0, 0, 0 }, new int[] { 2, 4, 6 });
+		AddItem("aboMoney", 6, 3, 0, 0, new int[] { 800, 2000, 4000 }, new int[] { 0, 0, 0 }, new int[] { 2, 4, 6 });
+		AddItem("bonusCoins", 7, 3, 0, 0, new int[] { 1000, 2500, 5000 }, new int[] { 0, 0, 0 }, new int[] { 3, 5, 7 });
+		AddItem("ballsMagnet", 2, 3, 0, 0, new int[] { 700, 1500, 3000 }, new int[] { 0, 0, 0 }, new int[] { 1, 3, 5 });
+		AddItem("doubleJump", 0, 2, 0, 0, new int[] { 2500, 6000 }, new int[] { 0, 0 }, new int[] { 1, 4 });
+		AddItem("rhino", 8, 3, 0, 0, new int[] { 1200, 3000, 6000 }, new int[] { 0, 0, 0 }, new int[] { 3, 5, 7 });
+		AddItem("bird", 9, 3, 0, 0, new int[] { 1200, 3000, 6000 }, new int[] { 0, 0, 0 }, new int[] { 4, 6, 8 });
+		AddItem("eye", 10, 3, 0, 0, new int[] { 1000, 2500, 5000 }, new int[] { 0, 0, 0 }, new int[] { 2, 4, 6 });
+		AddItem("amuletSlots", 11, 5, 0, 0, new int[] { 0, 0, 0, 0, 0 }, new int[] { 5, 10, 20, 40, 80 }, new int[0]);
+		AddItem("raptor", 12, 3, 0, 0, new int[] { 1200, 3000, 6000 }, new int[] { 0, 0, 0 }, new int[] { 3, 5, 7 });
+		AddItem("lucky", 13, 3, 0, 0, new int[] { 1500, 3500, 7000 }, new int[] { 0, 0, 0 }, new int[] { 4, 6, 8 });
 	}
 
-	void AddItem(string locName, int levels, int price, int gem, int[] prices, int[] gems, int[] requiredlevel)
+	void AddItem(string locName, int shopSort, int levels, int price, int gem, int[] prices, int[] gems, int[] requiredlevel)
 	{
 		ShopItem item = new ShopItem();
 		item.ID = marketList.Count;
 		item.iconID = item.ID;
-		item.shopSort = item.ID;
+		item.shopSort = shopSort;
 		item.locName = locName;
 		item.permanent = true;
 		item.levels = levels;

@@ -254,6 +254,7 @@ public class IntroMenu : MonoBehaviour
         {
             case MenuState.INIT:
                 lastStates.Clear();
+                canvas.FindChild("RocketPanel").gameObject.SetActive(false);
                 MapManager._MP.Turn(false);
                 IntroTarget._IT.enabled = true;
                 storePanel.gameObject.SetActive(false);

@@ -22,7 +22,7 @@ public class IntroScenarios : MonoBehaviour
 
     IEnumerator FaceBook_00()
     {
-        showFBpanel = !showFBpanel;
+        showFBpanel = !IntroMenu._IM.fbPanel.gameObject.activeSelf;
         if (showFBpanel)
         {
             IntroMenu._IM.fbPanel.gameObject.SetActive(true);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 
 public class MapManager : MonoBehaviour
 {
@@ -12,17 +11,22 @@ public class MapManager : MonoBehaviour
 
 	public void Turn(bool turn)
 	{
-		throw new NotImplementedException();
+		HexMapGen._HMG.gameObject.SetActive(turn);
+		CameraMover._CM.Turn(turn);
+		if (turn)
+		{
+			UpdateMap();
+		}
 	}
 
 	public void AnimateGo()
 	{
-		throw new NotImplementedException();
+		CameraMover._CM.MoveToPos(HexMapGen._HMG.GetCell(WorldManager._WM.worldPlayer.currentCell.coords).cellTransform.position);
 	}
 
 	public void SwitchCameraMode()
 	{
-		throw new NotImplementedException();
+		CameraMover._CM.SwitchMode();
 	}
 
 	public void UpdateMap()

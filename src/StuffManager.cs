@@ -14,12 +14,23 @@ public class StuffManager : MonoBehaviour
 
 	public void AddStuffFromShop(ShopItem item)
 	{
+		StuffEffects stuff = myItemsList.Find(se => se.id == item.ID);
+		if (stuff == null)
+		{
+			stuff = new StuffEffects();
+			stuff.id = item.ID;
+			stuff.name = item.locName;
+			myItemsList.Add(stuff);
+		}
+		stuff.value = item.levels > 0 ? item.currentLevel : 1;
+	}
+
+	public int GetValue(string name)
+	{
 		foreach (StuffEffects se in myItemsList)
 		{
-			if (se.id == item.ID) return;
+			if (se.name == name && GamesMarket._Market.equipedList.Contains(se.id)) return se.value;
 		}
-		StuffEffects stuff = new StuffEffects();
-		stuff.id = item.ID;
-		myItemsList.Add(stuff);
+		return 0;
 	}
 }

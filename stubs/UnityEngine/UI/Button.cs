@@ -1,13 +1,14 @@
-// Stand-in for UnityEngine.UI.Button (Unity UI): the click event. Each button has its own event, copies included.
+// Stand-in for UnityEngine.UI.Button (Unity UI): the click event, serialized with its persistent calls.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
 	public class Button : Selectable
 	{
+		[System.Serializable]
 		public class ButtonClickedEvent : UnityEvent { }
 
-		ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+		[SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 		public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
 	}
 }
