@@ -126,6 +126,9 @@ public class GameHost
         if (type == typeof(string)) return s;
         if (type.IsEnum) return Enum.Parse(type, s);
         if (type == typeof(bool)) return bool.Parse(s);
+        if (type == typeof(Vector3)) { var v = s.Split(',').Select(Float).ToArray(); return new Vector3(v[0], v[1], v[2]); }
+        if (type == typeof(GameObject)) return ScenePath(s);
+        if (typeof(Component).IsAssignableFrom(type)) return ScenePath(s).GetComponent(type);
         return Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
     }
 

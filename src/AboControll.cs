@@ -3,10 +3,15 @@ using UnityEngine;
 public class AboControll : MonoBehaviour
 {
 	public static AboControll _AC;
-	public float speed;
+	public float speed = 6.5f;
 
 	void Awake()
 	{
 		_AC = this;
+	}
+
+	void Update()
+	{
+		transform.position += Vector3.right * speed * Time.deltaTime;
 	}
 }

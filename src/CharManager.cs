@@ -1,5 +1,5 @@
 using UnityEngine;
-using System;
+using System.Collections;
 
 public class CharManager : MonoBehaviour
 {
@@ -19,8 +19,32 @@ public class CharManager : MonoBehaviour
 	public bool bonusCoins;
 	public int bonusCoinsValue;
 
+	void Awake()
+	{
+		doubleJump = StuffManager._SM.GetValue("doubleJump");
+		parachute = StuffManager._SM.GetValue("parachute") > 0;
+		magnet = StuffManager._SM.GetValue("magnet") > 0;
+		abosBallsValue = StuffManager._SM.GetValue("aboBalls");
+		abosBalls = abosBallsValue > 0;
+		abosMoneyValue = StuffManager._SM.GetValue("aboMoney");
+		abosMoney = abosMoneyValue > 0;
+		bonusCoinsValue = StuffManager._SM.GetValue("bonusCoins");
+		bonusCoins = bonusCoinsValue > 0;
+
+		parachuteT.GetComponent<MeshRenderer>().enabled = false;
+		magnetField.gameObject.SetActive(magnet);
+	}
+
 	public void OpenParachute()
 	{
-		throw new NotImplementedException();
+		StartCoroutine(Opening());
+	}
+
+	IEnumerator Opening()
+	{
+		parachuteProcess = true;
+		parachuteT.GetComponent<MeshRenderer>().enabled = true;
+		yield return new WaitForSeconds(0.3f);
+		parachuteProcess = false;
 	}
 }

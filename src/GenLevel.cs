@@ -143,7 +143,7 @@ public class GenLevel : MonoBehaviour {
 		}
 		levelBlocksTypes[loadedName] = typesList;
 		
-		if(levelsPool.inited)
+		if(!levelsPool.inited)
 		{
 			levelsPool.SetupPool("LEVELPOOL",prefabs);
 			yield return StartCoroutine(levelsPool.PrePopulatePrefabs(0));

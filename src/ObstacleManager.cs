@@ -40,9 +40,10 @@ public class ObstacleManager : MonoBehaviour
                 yield return null;
             }
             iteration += s;
-            if (iteration >= 4)
+            if (iteration >= 4 || iteration <= 0)
             {
                 s *= -1;
+                iteration += s;
                 obstacles.Clear();
             }
             yield return null;

@@ -34,7 +34,7 @@ public class Unspawner2 : MonoBehaviour
     }
     IEnumerator UnspawnProcess(float targetX)
     {
-        for (int i = spawnList.Count - 1; i >= 0; i--)
+        for (int i = spawnList.Count - 1; i >= 0; i = Mathf.Min(i, spawnList.Count) - 1)
         {
             if ((targetX - (spawnList[i]._transform.position.x + spawnList[i].unspawnOffset)) > 40f)
             {

@@ -78,9 +78,11 @@ public class WorldManager : MonoBehaviour
 		return type.ToString();
 	}
 
+	// The index among the player's neighbour cells of the first one still locked that can be opened; -1 when none is.
 	public int IsAvaibleCells()
 	{
-		throw new NotImplementedException();
+		CellCoords c = worldPlayer.currentCell.coords;
+		return HexMapGen._HMG.GetNearHexes(c.x, c.y, 1).FindIndex(m => m.hexCell.locked && m.hexCell.cellType != MapCellType.WATER);
 	}
 
 	public void SwitchWorld()

@@ -2,10 +2,8 @@ using UnityEngine;
 
 public class ZElectro : MonoBehaviour
 {
-	public float groundY;
-
 	public void Init(float y)
 	{
-		groundY = y;
+		transform.position = new Vector3(transform.position.x, y, transform.position.z);
 	}
 }

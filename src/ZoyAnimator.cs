@@ -2,10 +2,20 @@ using UnityEngine;
 
 public class ZoyAnimator : MonoBehaviour
 {
-	public Vector3 groundPoint;
+	public float jumpHeight = 2;
+	public float jumpSpeed = 3;
+	Vector3 groundPoint;
+	float timer;
 
 	public void Init(Vector3 point)
 	{
 		groundPoint = point;
+		timer = 0;
+	}
+
+	void Update()
+	{
+		timer += Time.deltaTime;
+		transform.position = new Vector3(transform.position.x, groundPoint.y + Mathf.Abs(Mathf.Sin(timer * jumpSpeed)) * jumpHeight, transform.position.z);
 	}
 }

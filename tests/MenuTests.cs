@@ -94,7 +94,7 @@ public class MenuTests
 
         Assert.Contains("IntroMenu.energyText = 1", output);
         Assert.Matches("IntroMenu.energyText = 0(5:00|4:[0-5][0-9])", output);
-        Assert.Matches("IntroMenu.energyText = 0(5:00|4:[0-5][0-9])", HostRun.Run(save, "print IntroMenu.energyText"));
+        Assert.Matches("IntroMenu.energyText = 0(5:00|4:[0-5][0-9])", HostRun.Run(save, "seconds 1", "print IntroMenu.energyText"));
     }
 
     [Fact]
@@ -103,7 +103,7 @@ public class MenuTests
         HostRun.Run(save);
         SaveEnergy(0, 10);
 
-        var output = HostRun.Run(save, "print IntroMenu.energyText", "call IntroMenu.GOButton", "find Canvas/NoEnergyPanel/Panel/RewardedPanel",
+        var output = HostRun.Run(save, "seconds 1", "print IntroMenu.energyText", "call IntroMenu.GOButton", "find Canvas/NoEnergyPanel/Panel/RewardedPanel",
             "call IntroMenu.GetRewardedEnergy", "seconds 5", "print IntroMenu.energyText");
 
         Assert.Matches("IntroMenu.energyText = 09:[45][0-9]", output);
