@@ -328,6 +328,7 @@ public class GameManager : MonoBehaviour
 		RunnerMenu._RM.ShowCounters(true);
 		RunnerMenu._RM.ShowPauseButton(true);
 		StatsManager._ST.IncStat(StatsNames.TOTAL_RUN_START);
+		GameTimer._GT.StartTimer();
 		foreach (Task2 t in TaskManager2._TM2.currentTaskList)
 			t.tempStat = StatsManager.StatsNamesToSessions(t.statName);
 
@@ -335,6 +336,7 @@ public class GameManager : MonoBehaviour
 		string theme = (player.currentTask != null && player.currentTask.complete ? player.currentTask.targetCell.cellType : player.currentCell.cellType).ToString();
 
 		yield return null;
+		TasksPanel._TP.Loading();
 
 		GenLevel._GL.SetSkyTheme(theme);
 		yield return StartCoroutine(GenLevel._GL.CreateLevelPool(theme));
@@ -350,6 +352,7 @@ public class GameManager : MonoBehaviour
 		yield return new WaitForSeconds(0.1f);
 		currentPlayer.GetComponent<Rigidbody>().isKinematic = false;
 		AboControll._AC.enabled = true;
+		TasksPanel._TP.Off();
 	}
 
 	public void StartKangooball(bool challenge)
@@ -361,6 +364,7 @@ public class GameManager : MonoBehaviour
 		SetTempStats(SessionStats.KANGOBALL_BALLS, balls);
 		UpdateSessionBalls(balls);
 
+		CameraFollow2._CF2.Run(false);
 		KangaballLevel._KL.Init(currentPlayer.position);
 	}
 }

@@ -30,7 +30,8 @@ public class GameTimer : MonoBehaviour
     }
     public void StartTimer()
     {
-        
+        SaveTime();
+        StartCoroutine(NewCalc());
     }
 
 

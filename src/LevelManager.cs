@@ -16,6 +16,6 @@ public class LevelManager : MonoBehaviour
 	{
 		charLevel.levelCount = level;
 		charLevel.currentStars = 0;
-		charLevel.starsToNext = level + 2;
+		charLevel.starsToNext = Mathf.Min(level + 2, 12);
 	}
 }

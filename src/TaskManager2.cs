@@ -82,8 +82,8 @@ public class TaskManager2 : MonoBehaviour {
         string[] taskTextA = taskText.Split(new string[] { "/" }, System.StringSplitOptions.RemoveEmptyEntries);
         string[] taskTextB = taskTextA[1].Split(new string[] { "+" }, System.StringSplitOptions.RemoveEmptyEntries);
         string countStr = count.ToString();
-        if (count > 9 && count < 20) {
-            return taskTextA[0].Replace("varcount", taskTextB[2]); // выходим если находим число больше 9 но меньше 20
+        if (count % 100 > 9 && count % 100 < 20) {
+            return taskTextA[0].Replace("varcount", taskTextB[2]); // выходим если две последние цифры от 10 до 19
         } else {                          
             int lastDigit = int.Parse(countStr[countStr.Length - 1].ToString());
             if (lastDigit == 0) {
@@ -129,6 +129,10 @@ public class TaskManager2 : MonoBehaviour {
         if (maxLast < 3) maxLast = 3;
         for (int i = 0; i < currentTaskList.Count; i++) {
             if (currentTaskList[i].complete) {
+                if (avaibleTasks.Count == 0) {
+                    lastTasksList.Clear();
+                    avaibleTasks = GetAvaibleList();
+                }
                 int indexH = Random.Range(0, avaibleTasks.Count);
                 currentTaskList[i] = CreateByName(avaibleTasks[indexH]);
                 avaibleTasks.RemoveAt(indexH);
