@@ -33,8 +33,13 @@ public class LoadSave : MonoBehaviour
 		PlayerPrefsSerializer.Save(name + "LEVEL", LevelManager._LM.charLevel);
 		PlayerPrefsSerializer.Save(name + "MARKET", GamesMarket._Market.marketList);
 		PlayerPrefsSerializer.Save(name + "EQUIPED", GamesMarket._Market.equipedList);
-		PlayerPrefsSerializer.Save(name + "WORLD", new object[] { WorldManager._WM.currentWorldName, WorldManager._WM.worldsList, WorldManager._WM.worldsPlayersList });
+		SaveWorld(name);
 		PlayerPrefsSerializer.Save(name + "TASKS", TaskManager2._TM2.currentTaskList);
+	}
+
+	public void SaveWorld(string name)
+	{
+		PlayerPrefsSerializer.Save(name + "WORLD", new object[] { WorldManager._WM.currentWorldName, WorldManager._WM.worldsList, WorldManager._WM.worldsPlayersList });
 	}
 
 	public void LoadPlayer(string name)

@@ -421,9 +421,7 @@ public void TurnTouchController(bool turn){
 		if (!tcc)
 			return;
 
-		// The controller is enabled whatever turn is, and turn only decides whether the reveal
-		// runs.
-		tcc.enabled = true;
+		tcc.enabled = turn;
 
 		if (turn)
 			SetVisParts ();

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using System.Collections.Generic;
 
 public class WorldManager : MonoBehaviour
@@ -22,7 +21,8 @@ public class WorldManager : MonoBehaviour
 	public void LoadWorld(string name)
 	{
 		currentWorldName = name;
-		HexMapGen._HMG.LoadWorld(name);
+		if (HexMapGen._HMG.LoadWorld(name))
+			LoadSave._LS.SaveWorld(string.Empty);
 		SuitsManager._SM.SetCurrentTheme(worldPlayer.currentCell.cellType == MapCellType.MOON ? SuitsManager.SuitTheme.SPACE : SuitsManager.SuitTheme.DEFAULT);
 	}
 
@@ -87,6 +87,8 @@ public class WorldManager : MonoBehaviour
 
 	public void SwitchWorld()
 	{
-		throw new NotImplementedException();
+		LoadWorld(currentWorldName == "map_00" ? "map_01" : "map_00");
+		LoadSave._LS.SavePlayer(string.Empty);
+		Intro2._I2.Clear();
 	}
 }

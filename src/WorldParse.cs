@@ -46,6 +46,13 @@ public class WorldParse : MonoBehaviour
 					cell.cellType = ParseType(w[3]);
 					setts.lands.Add(cell);
 					break;
+				case "object":
+					MapObject obj = new MapObject();
+					obj.coords = new CellCoords(int.Parse(w[1]), int.Parse(w[2]));
+					obj.type = (MapObjectType)Enum.Parse(typeof(MapObjectType), w[3]);
+					obj.mapName = name;
+					setts.mapObjects.Add(obj);
+					break;
 			}
 		}
 

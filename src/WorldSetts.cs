@@ -8,4 +8,5 @@ public class WorldSetts
 	public List<MapCellType> avaibleTypes = new List<MapCellType>();
 	public List<MapCellType> waterTypes = new List<MapCellType>();
 	public List<HexCell> lands = new List<HexCell>();
+	public List<MapObject> mapObjects = new List<MapObject>();
 }
