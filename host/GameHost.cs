@@ -13,9 +13,10 @@ using UnityEngine.UI;
 public class GameHost
 {
     // The build's scene list, in build-index order; the first is loaded at start.
-    public static readonly string[] Scenes = { "start", "untro", "01-1", "kangoball2" };
+    public static readonly string[] Scenes = { "start", "untro", "01-1", "kangoball2", "proto" };
     public static string ScenesFolder = Path.Combine(AppContext.BaseDirectory, "Scenes");
     public bool Quit { get { return EngineLoop.QuitRequested; } }
+    static object last;
 
     public void Boot()
     {
@@ -89,7 +90,8 @@ public class GameHost
     {
         var t = ObjectDescription.FindType(name);
         if (t != null) return t;
-        foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+        // The game's and the stand-ins' types before the framework's (Random is UnityEngine.Random).
+        foreach (var asm in AppDomain.CurrentDomain.GetAssemblies().OrderBy(a => a.GetName().Name == "Assembly-CSharp" || a.GetName().Name == "Stubs" ? 0 : 1))
         {
             t = asm.GetTypes().FirstOrDefault(x => x.Name == name);
             if (t != null) return t;
@@ -116,6 +118,7 @@ public class GameHost
                 ?? throw new ArgumentException(type.Name + " has no method " + method + " with " + args.Length + " arguments");
         var values = m.GetParameters().Select((p, i) => Parse(args[i], p.ParameterType)).ToArray();
         var result = m.Invoke(owner is Type ? null : owner, values);
+        last = result;
         if (result is IEnumerator routine && owner is MonoBehaviour mb) mb.StartCoroutine(routine);
         else if (m.ReturnType != typeof(void)) Console.WriteLine(target + " -> " + Show(result));
         EngineLoop.Frame();
@@ -123,6 +126,7 @@ public class GameHost
 
     static object Parse(string s, Type type)
     {
+        if (s == "$") return last;
         if (type == typeof(string)) return s;
         if (type.IsEnum) return Enum.Parse(type, s);
         if (type == typeof(bool)) return bool.Parse(s);

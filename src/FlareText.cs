@@ -167,5 +167,7 @@ public class FlareText : MonoBehaviour
 				Destroy(r.gameObject);
 		}
 		rectList.Clear();
+		messagesList.Clear();
+		showMessages = timerProcess = false;
 	}
 }

@@ -365,6 +365,8 @@ public class GameManager : MonoBehaviour
 		UpdateSessionBalls(balls);
 
 		CameraFollow2._CF2.Run(false);
-		KangaballLevel._KL.Init(currentPlayer.position);
+		Vector3 ground = currentPlayer.position;
+		ground.y = 0f;
+		KangaballLevel._KL.Init(ground);
 	}
 }

@@ -54,7 +54,7 @@ public class IntroCamera : MonoBehaviour {
         var t = 0f;
         var vel = 0f;
 
-        while (Vector3.Angle(camT.rotation.eulerAngles, target) > 0.1f) {
+        while (Quaternion.Angle(camT.rotation, end) > 0.1f) {
             t = Mathf.SmoothDamp(t, 1, ref vel, time);
             camT.rotation = Quaternion.Slerp(start, end, t);
             yield return null;

@@ -1097,6 +1097,7 @@ public class Kangaball : MonoBehaviour
 
     IEnumerator FinishExternal()//сoro
     {
+        enabled = false;
         if(playMode == PlayMode.RECORD)
         {
             // If SaveDrop is still waiting, it is stopped and given a frame to store the shot

@@ -62,7 +62,7 @@ public class MapGen : MonoBehaviour {
 			for (int ix = -1; ix < 2; ix++) {
 				for (int iy = -1; iy < 2; iy++) {
 
-					int id = GetWorldCellIDByCoords (world [returnedInt].cellTransform.position.x + ix, world [returnedInt].cellTransform.position.y + iy);
+					int id = GetWorldCellIDByCoords (world [returnedInt].cellTransform.position.x + ix * cellSize.x, world [returnedInt].cellTransform.position.y + iy * cellSize.y);
 
 					if (id == -1)
 						continue;
@@ -100,6 +100,8 @@ public class MapGen : MonoBehaviour {
 				WorldCell cell = new WorldCell ();
 
 				cell.cellType = MapCellType.WATER;
+				cell.cellTransform = CreateCell (cell.cellType).transform;
+				cell.cellTransform.position = new Vector3 (x, y);
 
 				world.Add (cell);
 
@@ -188,8 +190,7 @@ public class MapGen : MonoBehaviour {
 		
 		for (int i=0; i < world.Count; i++) {
 			
-			GameObject cell = CreateCell (world[i].cellType);
-			world[i].cellTransform = cell.transform;
+			world[i].cellTransform.GetChild (0).GetComponent<TextMesh> ().text = world[i].cellType.ToString ();
 			world[i].cellTransform.position = new Vector3(world[i].cellTransform.position.x * cellSize.x, world[i].cellTransform.position.y * cellSize.y);
 		}
 	}

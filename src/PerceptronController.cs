@@ -40,6 +40,7 @@ public class NeuroNet {
         List<float> ret = new List<float>();
 
         for (int i = 0; i < links.Count; i++) {
+            foreach (NeuronKnot k in knots[i + 1]) k.VALUE = 0;
 
             for (int l = 0; l < links[i].Count; l++) {
                 NeuronLink link = links[i][l];

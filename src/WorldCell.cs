@@ -4,6 +4,6 @@ using UnityEngine;
 public class WorldCell
 {
 	public Transform cellTransform;
-	public bool hide;
+	public bool hide = true;
 	public MapCellType cellType;
 }

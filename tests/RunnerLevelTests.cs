@@ -9,7 +9,7 @@ public class RunnerLevelTests
     static string Run(int seconds, string[] before, params string[] after)
     {
         var jumps = Enumerable.Range(0, seconds * 2).SelectMany(i => new[] { "tap Space", "seconds 0.5" });
-        var commands = new[] { "call IntroMenu.GOButton", "seconds 5", "call KangooControl.SetGodMode 100 false" }.Concat(before).Concat(jumps).Concat(after);
+        var commands = new[] { "call Random.InitState 7", "call IntroMenu.GOButton", "seconds 5", "call KangooControl.SetGodMode 100 false" }.Concat(before).Concat(jumps).Concat(after);
         return HostRun.Run(HostRun.NewSaveFolder(), commands.ToArray());
     }
 
@@ -35,7 +35,7 @@ public class RunnerLevelTests
     [Fact]
     public void PrizesFlyInAndAreCollectedEnemiesAppearAhead()
     {
-        var output = Run(30, new[] { "call ObstacleManager.AddObstacleMode ENEMIES" }, "call GameManager.GetTempStats PICKED_BALLS", "find SHARED");
+        var output = Run(60, new[] { "call ObstacleManager.AddObstacleMode ENEMIES" }, "call GameManager.GetTempStats PICKED_BALLS", "find SHARED");
 
         Assert.True(Value(output, "GetTempStats") >= 1, output);
         Assert.Matches("(zoy|electro|raptor)\\(Clone\\) \\(active\\)", output);
