@@ -21,6 +21,8 @@ public class GameHost
     public void Boot()
     {
         EngineLoop.Reset();
+        // The game's physics setting (its project's gravity): KangooControl sets the same -25 for the runner's world.
+        Physics.gravity = new Vector3(0, -25, 0);
         Assembly.Load("Assembly-CSharp");
         EngineLoop.SceneBuilder = BuildScene;
         EngineLoop.SceneIndex = name => Array.IndexOf(Scenes, name);

@@ -10,6 +10,11 @@ public class AboControll : MonoBehaviour
 		_AC = this;
 	}
 
+	void Start()
+	{
+		SuitsManager._SM.SetAboByType(transform, SuitsManager.BodyType.GAME);
+	}
+
 	void Update()
 	{
 		transform.position += Vector3.right * speed * Time.deltaTime;

@@ -133,6 +133,7 @@ public class TaskManager2 : MonoBehaviour {
                     lastTasksList.Clear();
                     avaibleTasks = GetAvaibleList();
                 }
+                if (avaibleTasks.Count == 0) avaibleTasks.Add(currentTaskList[i].taskName);
                 int indexH = Random.Range(0, avaibleTasks.Count);
                 currentTaskList[i] = CreateByName(avaibleTasks[indexH]);
                 avaibleTasks.RemoveAt(indexH);

@@ -134,9 +134,9 @@ public class KangaballTests
         Assert.Equal(0, gotBall.challengeBet.cost);
     }
 
-    // Ann calls her friend Bob with the bet the slider picks and Bob accepts; in "kangoball2" each sets the ball and drags for
-    // each of the three shots: Ann into the basket, Bob by the pixels bob[2 * shot], bob[2 * shot + 1]. Both end in the intro menu.
-    static (string ann, string bob) Challenge(int slider, params float[] bob)
+    // Ann calls her friend Bob with the bet the slider picks and Bob accepts (from a run, if bobRuns); in "kangoball2" each sets the ball
+    // and drags for each of the three shots: Ann into the basket, Bob by the pixels bob[2 * shot], bob[2 * shot + 1]. Both end in the intro menu.
+    static (string ann, string bob) Challenge(int slider, bool bobRuns, params float[] bob)
     {
         string playFab = HostRun.NewSaveFolder(), annSave = HostRun.NewSaveFolder(), bobSave = HostRun.NewSaveFolder();
         string[] Env(string who) => new[] { "PLAYFAB_DATA_DIR=" + playFab, "FACEBOOK_USER=" + who };
@@ -147,15 +147,16 @@ public class KangaballTests
             && h.Get("KangaballChallenge.ball") == shot.ToString() && h.Get("Kangaball.externalShot") == "False";
 
         bobHost.Do("call IntroMenu.FacebookButton", "frames 3", "call StatsManager.AddCoins 1500 NONE", "call StatsManager.AddGems 3 NONE");
+        if (bobRuns) bobHost.Do("call GameMem.SetOptSaves FIRSTRUN 2", "call IntroMenu.GOButton", "seconds 4", "set KangooControl.godMode true");
         ann.Do("call IntroMenu.FacebookButton", "frames 3", "call StatsManager.AddCoins 1500 NONE", "call StatsManager.AddGems 3 NONE",
             "call IntroMenu.InboxButton 1", "frames 2", "set Slider.value " + slider, "call BetSlider.UpdateSlider", "call IntroMenu.StartCallChallenge");
         int annShots = 0, bobShots = 0;
         for (int i = 0; i < 150 && (ann.Get("KangaballChallenge.callState") != "ENDING" || bobHost.Get("KangaballChallenge.callState") != "ENDING"); i++)
         {
-            if (bobHost.Get("KangaballChallenge.callState") == "WAIT_PLAYER") bobHost.Do("call IntroMenu.AcceptChallenge");
+            if (bobHost.Get("KangaballChallenge.callState") == "WAIT_PLAYER") bobHost.Do(bobRuns ? "call RunnerMenu.AcceptChallenge" : "call IntroMenu.AcceptChallenge");
             if (annShots < 3 && Ready(ann, annShots))
             {
-                ann.Do(Throw(7, 3.5f, -5, 38.5f, 110.7f));
+                ann.Do(Throw(7, 3.5f, -5, 61.5f, 176.7f));
                 annShots++;
             }
             if (bobShots < 3 && Ready(bobHost, bobShots))
@@ -169,7 +170,7 @@ public class KangaballTests
             bobHost.Receive();
         }
         foreach (var host in new[] { ann, bobHost })
-            host.Do("seconds 2", "print Kangaball.playerScore", "print TrackRb.rbStates.Count", "print TrackRb.mode", "call KangoballMenu.ExitButton",
+            host.Do("seconds 2", "print Kangaball.playerScore", "print Kangaball.friendScore", "print TrackRb.rbStates.Count", "print TrackRb.mode", "call KangoballMenu.ExitButton",
                 "seconds 3", "print IntroMenu.name", "print StatsManager.statsList.MAIN_COINS", "print StatsManager.statsList.MAIN_GEMS");
         return (ann.log.ToString(), bobHost.log.ToString());
     }
@@ -177,14 +178,16 @@ public class KangaballTests
     [Fact]
     public void J24_TwoFriendsPlayAChallengeOfThreeShotsEachAndTheLosersStakeGoesToTheWinner()
     {
-        // Bob's first shot flies wide, the next two bounce off the rim: their records carry TrackRb states for Ann's replay.
-        var (ann, bob) = Challenge(1, -38.5f, 110.7f, 67.4f, 57.8f, 67.4f, 57.8f);
+        // Bob accepts from a run; his first shot flies wide, the next two bounce off the rim: their records carry TrackRb states for Ann's replay.
+        var (ann, bob) = Challenge(1, true, -61.5f, 176.7f, 107.6f, 92.3f, 107.6f, 92.3f);
 
         Assert.Contains("SEND MESSAGE CHALLENGE >> $0#0$0#", ann);
         Assert.Equal(3, Regex.Matches(ann, "SEND MESSAGE CHALLENGE >> \\$0#3\\$0#").Count);
         Assert.Equal(3, Regex.Matches(ann, "Clear goal!").Count);
         Assert.Contains("Kangaball.playerScore = 12", ann);
         Assert.Contains("Kangaball.playerScore = 0", bob);
+        Assert.Contains("Kangaball.friendScore = 12", bob);
+        Assert.Contains("Kangaball.friendScore = 0", ann);
         Assert.Equal(2, Regex.Matches(bob, "SEND MESSAGE CHALLENGE >> .*@\\d@g0g0g[^$]*sp").Count);
         Assert.DoesNotContain("TrackRb.rbStates.Count = 0", ann);
         Assert.Contains("TrackRb.mode = STOP", ann);
@@ -197,7 +200,7 @@ public class KangaballTests
     [Fact]
     public void ADrawGivesBothTheirGemStakesBack()
     {
-        var (ann, bob) = Challenge(2, 38.5f, 110.7f, 38.5f, 110.7f, 38.5f, 110.7f);
+        var (ann, bob) = Challenge(2, false, 61.5f, 176.7f, 61.5f, 176.7f, 61.5f, 176.7f);
 
         Assert.Contains("$5#1$5#$6#1$6#", ann);
         Assert.Contains("Kangaball.playerScore = 12", bob);

@@ -8,6 +8,7 @@ using Xunit;
 public class MenuTests
 {
     const string Helmet = "Key/kangoo_Pelvis/kangoo_Spine1/kangoo_Spine2/kangoo_Spine3/kangoo_Ribcage/kangoo_Neck/Head/helmet";
+    const string AboHelmet = "Abo/Base HumanPelvis/Base HumanSpine1/Base HumanSpine2/Base HumanRibcage/Base HumanNeck/Base HumanHead/helmet";
     const string Options = "Canvas/OptionsPanel/Panel/Panel/";
     readonly string save = HostRun.NewSaveFolder();
 
@@ -77,11 +78,13 @@ public class MenuTests
     {
         var first = HostRun.Run(save, "find " + Helmet, "set WorldManager.worldPlayer.currentCell.cellType MOON", "call LoadSave.SavePlayer \"\"");
         var output = HostRun.Run(save, "print SuitsManager.currentTheme", "find " + Helmet, "find ROOT");
+        var run = HostRun.Run(save, "call IntroMenu.GOButton", "seconds 5", "find \"" + AboHelmet + "\"");
 
         Assert.Contains("helmet (inactive)", first);
         Assert.Contains("SuitsManager.currentTheme = SPACE", output);
         Assert.Contains("helmet (active)", output);
         Assert.Contains("moon_ground_01(Clone)", output);
+        Assert.Contains("helmet (active)", run);
     }
 
     [Fact]

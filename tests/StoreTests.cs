@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class StoreTests
@@ -28,17 +30,19 @@ public class StoreTests
     public void AnItemDraggedOntoTheAmuletStaysEquippedAfterARestart()
     {
         var save = HostRun.NewSaveFolder();
-        var first = HostRun.Run(save, Shop[0], Shop[1], Shop[2], "call Store.ItemButton 7", "call Store.TakeMe", "call Dialog2.Yes", "frames 2",
+        var first = HostRun.Run(save, Shop[0], Shop[1], Shop[2],
+            "call Store.ItemButton 9", "mouse 825 282", "tap Fire1", "frames 2", "print GamesMarket.equipedList",
+            "call Store.ItemButton 7", "call Store.TakeMe", "call Dialog2.Yes", "frames 2",
             Slot0, "press Fire1", "call Store.DragIcon", "release Fire1", "frames 1", "print GamesMarket.equipedList",
             "call StuffManager.GetValue doubleJump", "call Store.ItemButton 2", "press Fire1", "frames 1",
             "text " + Item + "TopPanel/TitlePanel/Title", "frames 1", "print GamesMarket.equipedList", Slot1, "release Fire1", "frames 1",
             "call IntroMenu.ToggleState INIT");
         var second = HostRun.Run(save, "print GamesMarket.equipedList");
 
-        Assert.Contains("equipedList = [7, -1, -1]", first);
+        // A plain tap on a slot equips nothing; the dragged item fills slot 0 and leaves it when picked up again.
+        Assert.Equal(new[] { "[-1, -1, -1]", "[7, -1, -1]", "[-1, -1, -1]" }, Regex.Matches(first, "equipedList = (.*)").Select(m => m.Groups[1].Value.Trim()));
         Assert.Contains("GetValue -> 1", first);
         Assert.Contains("Title = Double Jump", first);
-        Assert.Contains("equipedList = [-1, -1, -1]", first);
         Assert.Contains("equipedList = [-1, 7, -1]", second);
     }
 
