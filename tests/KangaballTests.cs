@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -19,11 +18,7 @@ public class KangaballTests
 
         public LiveHost(string saveFolder, params string[] env)
         {
-            var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll"))
-            { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false, WorkingDirectory = AppContext.BaseDirectory };
-            info.Environment["GAME_DATA_DIR"] = saveFolder;
-            foreach (var e in env) info.Environment[e.Substring(0, e.IndexOf('='))] = e.Substring(e.IndexOf('=') + 1);
-            process = Process.Start(info);
+            process = Process.Start(HostRun.StartInfo(saveFolder, env));
         }
 
         public string Do(params string[] commands)
