@@ -9,6 +9,7 @@
  */
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class Kangaball : MonoBehaviour
@@ -634,6 +635,7 @@ public class Kangaball : MonoBehaviour
         if (playMode == PlayMode.PLAY)
         {
             SavedBall s = LoadDrop(savedBalls[savedBalls.Count-1]);            
+            currentExternalSB = s;
             StartCoroutine(TrowBall(s, true));
         }
         newShot = false;
@@ -811,7 +813,7 @@ public class Kangaball : MonoBehaviour
     /// </summary>
     bool detectorTouched = false;
     /// <summary>
-    /// The shot being replayed through ExternalNewShot; AddScore reads its recorded points.
+    /// The shot being replayed, by NewShot or ExternalNewShot; AddScore reads its recorded points.
     /// </summary>
     SavedBall currentExternalSB;
     IEnumerator SaveDrop(Vector3 troV)//coro
@@ -913,19 +915,19 @@ public class Kangaball : MonoBehaviour
 
             // For a recorded basket the ball is held at x = 1.45. Once it reaches that line, any
             // drift to the right is pushed back each frame and its horizontal velocity removed,
-            // until goaled is set.
+            // until goaled is set or Reset ends the shot.
             if (b.goal)
             {
                 Debug.Log("BALL IS GOALED!");
-                while (ball.position.x > ballLimitX)
+                while (ball.position.x > ballLimitX && start)
                 {
                     yield return null;
                 }
 
-                while (!goaled)
+                while (!goaled && start)
                 {
                     yield return null;
-                    if (bRb.position.x > ballLimitX)
+                    if (start && bRb.position.x > ballLimitX)
                     {
                         bRb.MovePosition(new Vector3(ballLimitX, bRb.position.y, bRb.position.z));
                         bRb.velocity = new Vector3(0, bRb.velocity.y, 0);
@@ -970,23 +972,23 @@ public class Kangaball : MonoBehaviour
         string r = b.goal?"g1g":"g0g";
         r += b.points + "g";
         r += "v";
-        r += b.initClickPos.x + ",";
-        r += b.initClickPos.y + ",";
+        r += b.initClickPos.x.ToString(CultureInfo.InvariantCulture) + ",";
+        r += b.initClickPos.y.ToString(CultureInfo.InvariantCulture) + ",";
         r += "v";
-        r += b.position.x + ",";
-        r += b.position.y + ",";
+        r += b.position.x.ToString(CultureInfo.InvariantCulture) + ",";
+        r += b.position.y.ToString(CultureInfo.InvariantCulture) + ",";
         r += "v";
-        r += b.trowV.x + ",";
-        r += b.trowV.y;
+        r += b.trowV.x.ToString(CultureInfo.InvariantCulture) + ",";
+        r += b.trowV.y.ToString(CultureInfo.InvariantCulture);
         r += "s";
         for (int i = 0; i < b.rbStates.Count; i++)
         {
             r += "p";
-            r += MyRound(b.rbStates[i].pos.x) + ",";
-            r += MyRound(b.rbStates[i].pos.y);
+            r += MyRound(b.rbStates[i].pos.x).ToString(CultureInfo.InvariantCulture) + ",";
+            r += MyRound(b.rbStates[i].pos.y).ToString(CultureInfo.InvariantCulture);
             r += "a";
-            r += MyRound(b.rbStates[i].vel.x) + ",";
-            r += MyRound(b.rbStates[i].vel.y);
+            r += MyRound(b.rbStates[i].vel.x).ToString(CultureInfo.InvariantCulture) + ",";
+            r += MyRound(b.rbStates[i].vel.y).ToString(CultureInfo.InvariantCulture);
             r += "t";
             r += b.rbStates[i].tick;
         }
@@ -1044,8 +1046,8 @@ public class Kangaball : MonoBehaviour
         Vector3 v = new Vector3();
         // Empty entries are removed, so the trailing comma of a v group does no harm; z stays 0.
         string[] strVs = s.Split(new string[] { "," }, System.StringSplitOptions.RemoveEmptyEntries);
-        v.x = float.Parse(strVs[0]);
-        v.y = float.Parse(strVs[1]);
+        v.x = float.Parse(strVs[0], CultureInfo.InvariantCulture);
+        v.y = float.Parse(strVs[1], CultureInfo.InvariantCulture);
         return v;
     }
 

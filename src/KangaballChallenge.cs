@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine.UI;
 
@@ -92,7 +93,7 @@ public class KangaballChallenge : MonoBehaviour {
 
 	public void UpdateBet(int sliderValue)
 	{
-		Transform t = IntroMenu._IM.canvas.FindChild ("InboxPanel");
+		Transform t = (RunnerMenu._RM != null ? RunnerMenu._RM.canvas : IntroMenu._IM.canvas).FindChild ("InboxPanel");
 		sliderValue = Mathf.Clamp (sliderValue, 0, 2);
 		ChallengeBet bet;
 		bet = new ChallengeBet ();
@@ -331,7 +332,7 @@ public class KangaballChallenge : MonoBehaviour {
 		string bcoord = string.Empty;
 		foreach(Vector3 bc in km.ballsCoords)
 		{
-			bcoord+="v"+bc.x.ToString()+","+bc.y.ToString();
+			bcoord+="v"+bc.x.ToString(CultureInfo.InvariantCulture)+","+bc.y.ToString(CultureInfo.InvariantCulture);
 		}
 		data+=BALLS_COORDS+bcoord+BALLS_COORDS;
 		data+=KEY+km.key+KEY;
@@ -385,7 +386,7 @@ public class KangaballChallenge : MonoBehaviour {
 				{	
 					if (!s.Contains(","))continue;
 					string[] vc = s.Split(new string[] { "," }, System.StringSplitOptions.RemoveEmptyEntries);
-					km.ballsCoords.Add(new Vector3(float.Parse(vc[0]), float.Parse(vc[1])));
+					km.ballsCoords.Add(new Vector3(float.Parse(vc[0], CultureInfo.InvariantCulture), float.Parse(vc[1], CultureInfo.InvariantCulture)));
 				}
 			}
 		}
@@ -673,7 +674,7 @@ public class KangaballChallenge : MonoBehaviour {
 		StartCoroutine(FacebookAPI._FB.LoadMe (iconPath, result => {KangoballMenu._KM.finalPanel.transform.FindChild("ResultPanel/PlayerPhotoPanel/Border/Mask/Photo").GetComponent<Image>().sprite=result;}));
 		KangoballMenu._KM.finalPanel.transform.FindChild ("ResultPanel/BetBKG/Image").GetComponent<Image> ().sprite = IconsManager._IM.icons [(int)currentBet.type];
 		KangoballMenu._KM.finalPanel.transform.FindChild ("ResultPanel/BetBKG/Text").GetComponent<Text> ().text = (winBetMult*currentBet.cost).ToString();
-		KangoballMenu._KM.finalPanel.transform.FindChild ("ResultPanel/BetBKG").gameObject.SetActive (activeBetSlot);
+		KangoballMenu._KM.finalPanel.transform.FindChild ("ResultPanel/BetBKG").gameObject.SetActive (activeBetSlot && friendsBalls.Count > 2);
 		KangoballMenu._KM.finalPanel.transform.FindChild ("ResultPanel/ExitButton/Text").GetComponent<Text> ().text =playerWin?LocM2._LC2.GetLocText("takeJackpot",LocType.STATS) : LocM2._LC2.GetLocText("home",LocType.STATS);
 		KangoballMenu._KM.finalPanel.transform.FindChild ("ResultPanel/Name").GetComponent<Text> ().text = winText;
 		yield return new WaitForSeconds (1f);
@@ -684,7 +685,7 @@ public class KangaballChallenge : MonoBehaviour {
 		}
 		KangoballMenu._KM.finalPanel.gameObject.SetActive (false);
 
-		if (Kangaball._K.playerScore == Kangaball._K.friendScore)
+		if (Kangaball._K.playerScore == Kangaball._K.friendScore && friendsBalls.Count > 2)
 		{
 			switch (currentBet.type)
 			{
@@ -698,7 +699,7 @@ public class KangaballChallenge : MonoBehaviour {
 		}
 		else
 		{
-			if (Kangaball._K.playerScore > Kangaball._K.friendScore)
+			if (Kangaball._K.playerScore > Kangaball._K.friendScore && friendsBalls.Count > 2)
 			{
 				switch (currentBet.type)
 				{

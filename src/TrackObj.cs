@@ -1,6 +1,6 @@
 /*
  * Records an object's position, rotation and optionally its rigidbody velocity at steps of about
- * 0.1 s, then replays such a recording onto a ghost object by interpolating between samples.
+ * the given interval, then replays such a recording onto a ghost object by interpolating between samples.
  * StartRecord and StartPlay reset state and call Init, which enables the component. Update then
  * samples or plays until StopRecord, or reaching the last sample, calls SetStop, which disables
  * it. A TrackingObj carries one recording between the two phases, and its lists are shared by
@@ -189,9 +189,9 @@ public class TrackObj : MonoBehaviour {
         ts += Time.deltaTime;
 
 
-        // A sample is taken each time more than 0.1 s has built up, and the leftover time is
-        // dropped, so samples land slightly more than 0.1 s apart.
-        if (ts > 0.1f)
+        // While recording, a sample is taken each time more than the interval has built up, and
+        // the leftover time is dropped, so samples land slightly more than the interval apart.
+        if (mode == Mode.RECORD && ts > interval)
         {
             timeStep.Add(timer);
 
@@ -214,12 +214,12 @@ public class TrackObj : MonoBehaviour {
                 int toAdd = 0;
                 while (!ok)
                 {
-                    if (tick + toAdd >= savedTimeStep.Count - 1)
+                    if (tick >= savedTimeStep.Count - 1)
                     {
                         SetStop();
                         return;
                     }
-                    if (timer >= savedTimeStep[tick + toAdd])
+                    if (timer >= savedTimeStep[tick + 1])
                     { 
                         toAdd++;
                         tick++;

@@ -115,11 +115,14 @@ public class TrackRb : MonoBehaviour {
         ticks = 0;
         delayTimer = delayTime;
         ignoringCollision = false;
+        collision = false;
         enabled = true;
     }
 
     public void StartPlay()
     {
+        // Nothing recorded is nothing to play, as in the overload below.
+        if (rbStates.Count == 0) return;
         mode = PlayMode.PLAY;
         ticks = 0;
         nextPlay = 0;

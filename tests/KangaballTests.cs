@@ -106,9 +106,30 @@ public class KangaballTests
         Assert.Contains("GameManager.tempStats.KANGOBALL_COMBO = 4", output);
     }
 
+    // Two players on one device ("kangoball2" with no challenge): a basket, then its replay for the friend, on a device with a decimal comma;
+    // a replayed basket that misses (the ball moved off its path) ends without holding the next ball.
     [Fact]
-    public void AChallengeMessageSurvivesItsCodec()
+    public void TwoPlayersOnOneDeviceScoreTheReplayOfABasketForTheFriend()
     {
+        var round = new[] { "scene kangoball2", "seconds 6" }.Concat(Throw(7, 3.5f, -5, 61.5f, 176.7f)).ToArray();
+        var replay = HostRun.Run(HostRun.NewSaveFolder(), new[] { "LANG=ru_RU.UTF-8" }, round.Concat(new[] { "seconds 10", "print Kangaball.savedBalls",
+            "print Kangaball.playerScore", "print Kangaball.friendScore" }).ToArray());
+        var missed = HostRun.Run(HostRun.NewSaveFolder(), round.Concat(new[] { "seconds 5.5", "set Kangaball.ball.position 1,0.5,-5",
+            "set KangaballBall.rb.velocity 0,0,0", "seconds 4", "print Kangaball.playMode", "print Kangaball.ball.position" }).ToArray());
+
+        Assert.Contains("Kangaball.savedBalls = [g1g2gv4.67,3.58,v7,3.5,", replay);
+        Assert.Contains("Kangaball.playerScore = 2", replay);
+        Assert.Contains("Kangaball.friendScore = 2", replay);
+        Assert.DoesNotContain("Exception", replay);
+        Assert.Contains("Kangaball.playMode = RECORD", missed);
+        Assert.True(Vector(Regex.Match(missed, "Kangaball.ball.position = (\\(.*)").Groups[1].Value)[0] > 2);
+    }
+
+    [Fact]
+    public void AChallengeMessageSurvivesItsCodecOnADeviceWithADecimalComma()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
         var call = new KangaballMessage { type = KangaballMessageType.CALL_CHALLENGE, key = "A1B2", screenSize = new UnityEngine.Vector2(1280, 720),
             ballsCoords = new List<UnityEngine.Vector3> { new UnityEngine.Vector3(5.5f, 2.25f, 0), new UnityEngine.Vector3(11, 4, 0) } };
         call.challengeBet.type = KangaballChallenge.BetType.GEMS;
@@ -127,11 +148,13 @@ public class KangaballTests
         Assert.Equal(KangaballMessageType.RECORDED_BALL, gotBall.type);
         Assert.Equal(ball.ballRecord, gotBall.ballRecord);
         Assert.Equal(0, gotBall.challengeBet.cost);
+        CultureInfo.CurrentCulture = culture;
     }
 
-    // Ann calls her friend Bob with the bet the slider picks and Bob accepts (from a run, if bobRuns); in "kangoball2" each sets the ball
-    // and drags for each of the three shots: Ann into the basket, Bob by the pixels bob[2 * shot], bob[2 * shot + 1]. Both end in the intro menu.
-    static (string ann, string bob) Challenge(int slider, bool bobRuns, params float[] bob)
+    // Ann calls her friend Bob with the bet the slider picks (from a run with the first bet, if annRuns) and Bob accepts (from a run, if bobRuns);
+    // in "kangoball2" each sets the ball and drags for each of the three shots: Ann into the basket, Bob by the pixels bob[2 * shot],
+    // bob[2 * shot + 1], or, given none, Bob leaves at his first turn. Both end in the intro menu.
+    static (string ann, string bob) Challenge(int slider, bool annRuns, bool bobRuns, params float[] bob)
     {
         string playFab = HostRun.NewSaveFolder(), annSave = HostRun.NewSaveFolder(), bobSave = HostRun.NewSaveFolder();
         string[] Env(string who) => new[] { "PLAYFAB_DATA_DIR=" + playFab, "FACEBOOK_USER=" + who };
@@ -143,18 +166,22 @@ public class KangaballTests
 
         bobHost.Do("call IntroMenu.FacebookButton", "frames 3", "call StatsManager.AddCoins 1500 NONE", "call StatsManager.AddGems 3 NONE");
         if (bobRuns) bobHost.Do("call GameMem.SetOptSaves FIRSTRUN 2", "call IntroMenu.GOButton", "seconds 4", "set KangooControl.godMode true");
-        ann.Do("call IntroMenu.FacebookButton", "frames 3", "call StatsManager.AddCoins 1500 NONE", "call StatsManager.AddGems 3 NONE",
-            "call IntroMenu.InboxButton 1", "frames 2", "set Slider.value " + slider, "call BetSlider.UpdateSlider", "call IntroMenu.StartCallChallenge");
+        ann.Do("call IntroMenu.FacebookButton", "frames 3", "call StatsManager.AddCoins 1500 NONE", "call StatsManager.AddGems 3 NONE");
+        if (annRuns) ann.Do("call GameMem.SetOptSaves FIRSTRUN 2", "call IntroMenu.GOButton", "seconds 4", "set KangooControl.godMode true",
+            "call KangaballChallenge.ChallengeFriend 1", "frames 2", "text Canvas/InboxPanel/ChallengeCallPanel/WinPanel/BetBKG/Text",
+            "call KangaballChallenge.StartCallChallenge");
+        else ann.Do("call IntroMenu.InboxButton 1", "frames 2", "set Slider.value " + slider, "call BetSlider.UpdateSlider", "call IntroMenu.StartCallChallenge");
         int annShots = 0, bobShots = 0;
-        for (int i = 0; i < 150 && (ann.Get("KangaballChallenge.callState") != "ENDING" || bobHost.Get("KangaballChallenge.callState") != "ENDING"); i++)
+        for (int i = 0; i < 150 && (ann.Get("KangaballChallenge.callState") != "ENDING" || (bob.Length > 0 && bobHost.Get("KangaballChallenge.callState") != "ENDING")); i++)
         {
+            if (bob.Length == 0 && bobHost.Get("KangaballChallenge.callState") == "TURN_PLAYER") bobHost.Do("call KangoballMenu.HomeButton");
             if (bobHost.Get("KangaballChallenge.callState") == "WAIT_PLAYER") bobHost.Do(bobRuns ? "call RunnerMenu.AcceptChallenge" : "call IntroMenu.AcceptChallenge");
             if (annShots < 3 && Ready(ann, annShots))
             {
                 ann.Do(Throw(7, 3.5f, -5, 61.5f, 176.7f));
                 annShots++;
             }
-            if (bobShots < 3 && Ready(bobHost, bobShots))
+            if (bobShots < bob.Length / 2 && Ready(bobHost, bobShots))
             {
                 bobHost.Do(Throw(7, 3.5f, -5, bob[2 * bobShots], bob[2 * bobShots + 1]));
                 bobShots++;
@@ -174,7 +201,7 @@ public class KangaballTests
     public void J24_TwoFriendsPlayAChallengeOfThreeShotsEachAndTheLosersStakeGoesToTheWinner()
     {
         // Bob accepts from a run; his first shot flies wide, the next two bounce off the rim: their records carry TrackRb states for Ann's replay.
-        var (ann, bob) = Challenge(1, true, -61.5f, 176.7f, 107.6f, 92.3f, 107.6f, 92.3f);
+        var (ann, bob) = Challenge(1, false, true, -61.5f, 176.7f, 107.6f, 92.3f, 107.6f, 92.3f);
 
         Assert.Contains("SEND MESSAGE CHALLENGE >> $0#0$0#", ann);
         Assert.Equal(3, Regex.Matches(ann, "SEND MESSAGE CHALLENGE >> \\$0#3\\$0#").Count);
@@ -195,7 +222,7 @@ public class KangaballTests
     [Fact]
     public void ADrawGivesBothTheirGemStakesBack()
     {
-        var (ann, bob) = Challenge(2, false, 61.5f, 176.7f, 61.5f, 176.7f, 61.5f, 176.7f);
+        var (ann, bob) = Challenge(2, false, false, 61.5f, 176.7f, 61.5f, 176.7f, 61.5f, 176.7f);
 
         Assert.Contains("$5#1$5#$6#1$6#", ann);
         Assert.Contains("Kangaball.playerScore = 12", bob);
@@ -203,5 +230,18 @@ public class KangaballTests
         Assert.Contains("StatsManager.statsList.MAIN_GEMS = 3", bob);
         Assert.Contains("StatsManager.statsList.MAIN_COINS = 1500", bob);
         Assert.Contains("IntroMenu.name = Canvas", bob);
+    }
+
+    [Fact]
+    public void AChallengeCalledFromARunPaysNothingWhenTheFriendLeavesBeforeHisThreeShotsArrive()
+    {
+        var (ann, _) = Challenge(0, true, false);
+
+        Assert.Contains("ChallengeCallPanel/WinPanel/BetBKG/Text = 500", ann);
+        Assert.Contains("SEND MESSAGE CHALLENGE >> $0#0$0#", ann);
+        Assert.Contains("Kangaball.playerScore = 12", ann);
+        Assert.Contains("Kangaball.friendScore = 0", ann);
+        Assert.Contains("StatsManager.statsList.MAIN_COINS = 1500", ann);
+        Assert.Contains("IntroMenu.name = Canvas", ann);
     }
 }
