@@ -85,7 +85,8 @@ public class FlareText : MonoBehaviour
 	{	
 		showMessages = true;
 
-		StartCoroutine(Timer());
+		if(!timerProcess)
+			StartCoroutine(Timer());
 
 		yield return new WaitForEndOfFrame();
 		for(int i =0; i < messagesList.Count; i++)

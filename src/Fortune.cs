@@ -128,6 +128,8 @@ public class Fortune : MonoBehaviour
     }
 	void CreateWheel()
 	{
+		if(segments != null)
+			foreach(RectTransform s in segments) Destroy(s.gameObject);
 		segments = new List<RectTransform>();
 		segmentsColors = new List<UICircle>();
 
@@ -187,7 +189,7 @@ public class Fortune : MonoBehaviour
 		for(int i = segments.Count-1; i >= 0; i--)
 		{
 			segments[i].FindChild("Panel").GetComponent<uTools.uTweenScale>().Play(uTools.PlayDirection.Forward);
-			SoundList._SL.PlaySound(Random.Range(7,8));
+			SoundList._SL.PlaySound(Random.Range(7,9));
 			yield return new WaitForSeconds(0.3f);
 		}
 		yield return new WaitForSeconds(1);

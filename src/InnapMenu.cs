@@ -55,7 +55,8 @@ public class InnapMenu : MonoBehaviour {
         Debug.Log("Close Button");
         gameObject.SetActive(false);
 
-        topPanel.gameObject.SetActive(false);
+        if (topPanel != null)
+            topPanel.gameObject.SetActive(false);
     }
 
     public void UpdateCash() {

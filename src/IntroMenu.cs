@@ -293,6 +293,7 @@ public class IntroMenu : MonoBehaviour
                 SoundList._SL.PlaySound(4 );
                 if (menuState == MenuState.STORE)
                 {
+                    lastStates.Remove(newState);
                     BackButton();
                 }
                 IntroScenarios._IS.FB_00();
@@ -530,7 +531,7 @@ public class IntroMenu : MonoBehaviour
                 Intro_Key._IK.SetPreRun();
             }
             yield return new WaitForSeconds(0.4f);
-            if (WimpManager._WM.currentWimp != null)
+            if (WimpManager._WM.currentWimp != null && Intro_Key._IK != null)
             {
                 Transform key = Intro_Key._IK.transform;
                 ParticleSystem w = WimpManager._WM.currentWimp.GetComponent<ParticleSystem>();

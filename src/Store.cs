@@ -152,7 +152,8 @@ public class Store : MonoBehaviour
                         if (item.prices.Count > item.currentLevel)
                         {
                             SetActivePrice(priceCoinText, true, item.prices[item.currentLevel]);
-                            SetActivePrice(priceGemText, true, item.gems[item.currentLevel]);
+                            if (item.gems.Count > item.currentLevel)
+                                SetActivePrice(priceGemText, true, item.gems[item.currentLevel]);
                         }
                         if (item.gems.Count <= item.currentLevel || item.gems.Count == 0 || item.gems[item.currentLevel] == 0)
                         {

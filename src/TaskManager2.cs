@@ -167,7 +167,7 @@ public class TaskManager2 : MonoBehaviour {
         TaskTypes taskType = GetTaskType(taskName);
         StatsNames linkedStat = GetLinkedStat(taskName);
 
-        if (linkedStat.ToString().Contains("MAX_")) {
+        if (linkedStat.ToString().Contains("MAX_") && taskName != TaskNames.DO_X_COMBO) {
             oneGame = true;
         }
         switch (taskType) {

@@ -613,8 +613,8 @@ public class TasksPanel : MonoBehaviour
 		while(newSize > endSize)
 		{
 			newSize -= 0.1f;
-			oneRow = (stars/2) * (newSize + spacing.x) + spacing.x * 2f;
-			if(oneRow < size.x) return new Vector2(newSize, (stars/2) + 1);		
+			oneRow = ((stars + 1)/2) * (newSize + spacing.x) + spacing.x * 2f;
+			if(oneRow < size.x) return new Vector2(newSize, (stars + 1)/2);		
 		}	
 
 		Debug.Log("NO 2 ROW!");
@@ -623,8 +623,8 @@ public class TasksPanel : MonoBehaviour
 		while(newSize > endSize)
 		{
 			newSize -= 0.1f;
-			oneRow =  (stars/3) * (newSize + spacing.x) + spacing.x * 2f;
-			if(oneRow < size.x) return new Vector2(newSize, (stars/3) + 1);		
+			oneRow =  ((stars + 2)/3) * (newSize + spacing.x) + spacing.x * 2f;
+			if(oneRow < size.x) return new Vector2(newSize, (stars + 2)/3);		
 		}	
 
 		return result;

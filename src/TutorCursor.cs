@@ -107,7 +107,7 @@ public class TutorCursor : MonoBehaviour
 
     void Update()
     {
-        if(Input.GetButtonDown("Fire2"))
+        if(Input.GetButtonDown("Fire2") && quad != null)
         {
             SetQuadToCursorBorder();
         }

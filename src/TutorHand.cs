@@ -104,7 +104,7 @@ public class TutorHand : MonoBehaviour
             yield return null;
             t += Time.deltaTime / time;
         }
-        mT.localScale = end;
+        SetHandScale(end);
     }
 
     public void Anim_PlayTo(bool show)

@@ -46,6 +46,20 @@ public class MenuTests
     }
 
     [Fact]
+    public void FriendsOverTheStoreLeaveTheStoreAndGoRunsWhenTheSceneHasNoIntroKey()
+    {
+        var output = HostRun.Run(save, "call GameMem.SetOptSaves FIRSTRUN 1", "call IntroMenu.StoreButton", "call IntroMenu.ToggleState FB",
+            "print IntroMenu.menuState", "find Store", "find Canvas/fbPanel", "call IntroMenu.BackButton", "print IntroMenu.menuState", "find Canvas/fbPanel");
+        // Canvas holds no Intro_Key, so the key instance is gone while the intro's wimp is there.
+        var go = HostRun.Run(save, "set Intro_Key._IK Canvas", "call IntroMenu.GOButton", "seconds 2", "print IntroMenu.goButtonProcess");
+
+        Assert.Equal(new[] { "FB", "INIT" }, States(output));
+        Assert.Contains("Store (inactive)", output);
+        Assert.Matches("fbPanel \\(active\\)(.*\n)*fbPanel \\(inactive\\)", output);
+        Assert.Contains("IntroMenu.goButtonProcess = False", go);
+    }
+
+    [Fact]
     public void OptionsSwitchTheLanguageOfEveryTextAndSoundOffSurvivesARestart()
     {
         var output = HostRun.Run(save, "call IntroMenu.OptionsButton", "call IntroMenu.SetSound", "call IntroMenu.SetMusic",

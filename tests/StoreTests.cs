@@ -63,11 +63,14 @@ public class StoreTests
     public void ARequiredLevelHidesTheBuyButtonAndWithoutMoneyTheCoinShopOpens()
     {
         var output = HostRun.Run(HostRun.NewSaveFolder(), Shop[0], Shop[2], "call Store.ItemButton 3", "text " + Item + "ButtonsPanel/ReqPanel/ReqText",
-            "find " + Item + "ButtonsPanel", "call Store.ItemButton 7", "call Store.TakeMe", "print IntroMenu.menuState");
+            "find " + Item + "ButtonsPanel", "call Store.ItemButton 7", "call Store.TakeMe", "print IntroMenu.menuState",
+            "call GamesMarket.marketList.2.gems.Clear", "call Store.ItemButton 3", "call Store.ItemButton 2", "text " + Item + "ButtonsPanel/ReqPanel/ReqText");
 
         Assert.Contains("ReqText = Required level <b>2</b>", output);
         Assert.Contains("BuyButton (inactive)", output);
         Assert.Contains("IntroMenu.menuState = INNAP", output);
+        // An improvable item without gem prices still shows in full.
+        Assert.Contains("ReqText = \n", output);
     }
 
     [Fact]

@@ -55,7 +55,8 @@ public class TasksTests
             "set TaskManager2.currentTaskList.1.completeValue 20", "call GameManager.AddCoins SESSION_COINS 100" },
             "seconds 16", "print Fortune.wheelProcess", "tap Fire1", "seconds 20", "print Fortune.wheelProcess",
             "call StatsManager.GetStats FORTUNE_COINS", "call StatsManager.GetStats FORTUNE_GEMS", "call StatsManager.GetStats MAIN_COINS",
-            "call StatsManager.GetStats MAIN_GEMS", "call StatsManager.GetStats TOTAL_PICKED_COINS", "text Canvas/TasksPanel/StarsPanel/Handler/StatsPanel/StarsText");
+            "call StatsManager.GetStats MAIN_GEMS", "call StatsManager.GetStats TOTAL_PICKED_COINS", "text Canvas/TasksPanel/StarsPanel/Handler/StatsPanel/StarsText",
+            "call Fortune.Init", "seconds 1", "print Fortune.root.childCount");
 
         var won = Regex.Matches(output, "GetStats -> (\\d+)").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
         Assert.Contains("Fortune.wheelProcess = True", output);
@@ -64,6 +65,8 @@ public class TasksTests
         Assert.Equal(won[4] + won[0], won[2]);
         Assert.Equal(won[1], won[3]);
         Assert.Equal("2 (1/4)", Text(output, "StarsText"));
+        // A second wheel replaces the first one's twelve segments.
+        Assert.Contains("Fortune.root.childCount = 12", output);
     }
 
     [Fact]
