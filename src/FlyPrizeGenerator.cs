@@ -215,7 +215,7 @@ public class FlyPrizeGenerator : MonoBehaviour
             
             break;
             case FlyPrizeType.GEM:
-            if(Random.Range(0,100) < 30 && KangooControl._KC.bird)
+            if(Random.Range(0,100) < 30 && KangooControl._KC != null && KangooControl._KC.bird)
             {
                 paramsList[id].offset = Vector3.up * Random.Range(12f,15);
                 paramsList[id].timeForNew = 10;

@@ -68,7 +68,7 @@ public class GenLevel : MonoBehaviour {
 	
 	public void ClearAllPools()
 	{
-		StopAllCoroutines();
+		SetStop();
 		Unspawner2._U2.UnspawnAll();
 	}
 
@@ -243,6 +243,16 @@ public class GenLevel : MonoBehaviour {
 	public void SetStop()
 	{
 		StopAllCoroutines();
+		// A pool load stopped midway keeps only the blocks that reached the pool, so the next LoadPool loads the rest.
+		loadPoolProcess = false;
+		if(levelsPool)
+		{
+			levelsPool.inited = levelsPool.init;
+			int pooled = levelsPool.inited ? levelsPool.elementsPool.Count : 0;
+			foreach(string key in new List<string>(poolKeys.Keys))
+				if(poolKeys[key].id >= pooled) poolKeys.Remove(key);
+			levelsPool.elements.RemoveRange(pooled,levelsPool.elements.Count-pooled);
+		}
 	}
 	
 	public void LoadPool(string name)

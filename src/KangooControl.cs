@@ -471,7 +471,7 @@ public class KangooControl : MonoBehaviour {
 	}
 	// Update is called once per frame
 	void Update () {
-		if (rhinoRide && UnityEngine.Random.Range(0, 2000) > 3990) {
+		if (rhinoRide && UnityEngine.Random.Range(0, 4000) > 3990) {
 			RhinoScream ();
 		}
 

@@ -152,7 +152,7 @@ public class Resurrect : MonoBehaviour {
 				}else {
 						//Substract gems from stats and temp:
 						sessionGems -=cost;
-						GameManager._GM.AddTempStats(SessionStats.RESSURECT_GEMS, cost-sessionGems);
+						GameManager._GM.AddTempStats(SessionStats.RESSURECT_GEMS, cost);
 						GameManager._GM.SetTempStats(SessionStats.SESSION_GEMS, 0);
 						StatsManager._ST.AddStats(StatsNames.MAIN_GEMS, sessionGems);
 						StatsManager._ST.AddStats(StatsNames.TOTAL_GEMS_SPENT, cost);

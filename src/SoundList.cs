@@ -13,6 +13,9 @@ public class SoundList : MonoBehaviour {
     }
     public void PlaySound(int i) {
         if (GameMem._GM.soundOn == false) return;
+        if (_audio == null) {
+            _audio = Camera.main.transform.FindChild("sounds").GetComponent<AudioSource>();
+        }
         _audio.PlayOneShot(soundList[i]);
     }
     public void LoopSound(int i) {

@@ -95,11 +95,13 @@ public class RunnerGameTests
         var output = Run("set GameManager.resurrectCount 1", "call StatsManager.AddGems 10 NONE", "call GameManager.AddGems SESSION_GEMS 2",
             "set GameManager.gameOverPit 100", "seconds 1.5", "text Canvas/ResurrectPanel/Panel/ResurrectButtonGem/CostText",
             "call Resurrect.ResurectButtonGem", "seconds 1", "set GameManager.gameOverPit -5",
-            "print StatsManager.statsList.MAIN_GEMS", "print GameManager.tempStats.SESSION_GEMS", "print GameManager.gameOver");
+            "print StatsManager.statsList.MAIN_GEMS", "print GameManager.tempStats.SESSION_GEMS", "print GameManager.gameOver",
+            "print GameManager.tempStats.RESSURECT_GEMS");
 
         Assert.Contains("CostText = 5", output);
         Assert.Equal(7, Value(output, "StatsManager.statsList.MAIN_GEMS"));
         Assert.Equal(0, Value(output, "GameManager.tempStats.SESSION_GEMS"));
         Assert.Contains("GameManager.gameOver = False", output);
+        Assert.Equal(5, Value(output, "GameManager.tempStats.RESSURECT_GEMS"));
     }
 }

@@ -51,4 +51,18 @@ public class RunnerLevelTests
         Assert.Equal(2, lists.Length);
         Assert.All(lists, l => Assert.Matches("^((HOLES|STONES|ENEMIES)(, )?)+$", l));
     }
+
+    [Fact]
+    public void AThemeLoadStoppedMidwayLoadsAgainEachBlockInItsPlace()
+    {
+        var output = HostRun.Run(HostRun.NewSaveFolder(), "call IntroMenu.GOButton", "seconds 5", "call GenLevel.LoadPool SAND", "frames 3",
+            "call GenLevel.ClearAllPools", "call GenLevel.LoadPool SAND", "seconds 5", "print GenLevel.loadedThemes",
+            "call GenLevel.GetObjByName sand_ground_01", "call GenLevel.GetObjByName sand_far_01", "print GenLevel.levelsPool.elements");
+
+        Assert.Contains("GenLevel.loadedThemes = [JUNGLE, SAND]", output);
+        var pool = Regex.Match(output, "levelsPool.elements = \\[(.*)\\]").Groups[1].Value.Split(", ");
+        var ids = Regex.Matches(output, "GetObjByName -> (\\d+)").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+        Assert.Equal("sand_ground_01 (inactive)", pool[ids[0]]);
+        Assert.Equal("sand_far_01 (inactive)", pool[ids[1]]);
+    }
 }
