@@ -45,7 +45,7 @@ public class AdManager : MonoBehaviour {
            StartCoroutine(Timer(currentSettings.interval));
            return;
        }
-       if (currentSettings.mode == AdMode.INTERSTITIAL_REWARDED) {
+       if (currentSettings.mode == AdMode.INTERSTITIAL_REWARDED && show == true && showRewardedProcess == false) {
            StartCoroutine(ShowRewarded(true));
        }
        if (show == true) {
@@ -150,18 +150,22 @@ public class AdManager : MonoBehaviour {
        }
        showRewardedProcess = true;
        currentState = AdState.NONE;
+       reward = false;
        AdProviders prov = AdProviders.ANY;
        prov = GetRandomProviderByPart(lastCheckedProvidersList);
        Debug.Log("Chosen prov>" + prov);
        if (prov == AdProviders.CHARTBOOST) {
+           cb_rew = true;
            uad_rew = false;
            main_ad = false;
        }
        if (prov == AdProviders.UAD) {
+           uad_rew = true;
            cb_rew = false;
            main_ad = false;
        }
        if (prov == AdProviders.MAIN) {
+           main_ad = true;
            cb_rew = false;
            uad_rew = false;
        }

@@ -192,7 +192,8 @@ public class FacebookAPI : MonoBehaviour {
         yield return url;
 
         url.LoadImageIntoTexture(textFb2);
-        this.friendsList[id].ICON = Sprite.Create(textFb2, new Rect(0, 0, textFb2.width, textFb2.height), new Vector2(0.5f, 0.5f));
+        if (url.error == null) this.friendsList[id].ICON = Sprite.Create(textFb2, new Rect(0, 0, textFb2.width, textFb2.height), new Vector2(0.5f, 0.5f));
+        url.Dispose();
     }
 
     public void UpdateScoreAvatar(string fbID) {
@@ -264,6 +265,7 @@ public class FacebookAPI : MonoBehaviour {
             www.LoadImageIntoTexture(textFb2);
             result(Sprite.Create(textFb2, new Rect(0, 0, textFb2.width, textFb2.height), new Vector2(0.5f, 0.5f)));
         }
+        www.Dispose();
 
         yield return null;
     }

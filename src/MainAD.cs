@@ -120,6 +120,7 @@ public class MainAD : MonoBehaviour
             FindChild("DownloadButton").gameObject.SetActive(true);
         currentPanel.FindChild("Panel").FindChild("BorderBack").FindChild(screenName).gameObject.SetActive(true);
         Button adButton = currentPanel.FindChild("Panel").FindChild("BorderBack").FindChild(screenName).GetComponent<Button>();
+        adButton.onClick.RemoveAllListeners();
         adButton.onClick.AddListener(() => AdButton());
     }
 
@@ -276,7 +277,7 @@ public class MainAD : MonoBehaviour
 
         if (currentAd != null)
         {
-            if (currentAd.name.Contains(pcMa.name) && currentAd.type == pcMa.type)
+            if (currentAd.name == pcMa.name && currentAd.type == pcMa.type)
             {
                 //nothing change                
                 Debug.Log("YES!>");
@@ -306,6 +307,7 @@ public class MainAD : MonoBehaviour
             wwwLoader.LoadImageIntoTexture(textFb);
             result(Sprite.Create(textFb, new Rect(0, 0, textFb.width, textFb.height), new Vector2(0.5f, 0.5f)));
         }
+        wwwLoader.Dispose();
         yield return null;
     }
 

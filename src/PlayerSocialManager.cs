@@ -215,7 +215,7 @@ public class PlayerSocialManager : MonoBehaviour {
 		string code = valueCode;
 		text = "hack"+text;
 		
-		string[] tsd = text.Split(new string[]{code}, StringSplitOptions.RemoveEmptyEntries);
+		string[] tsd = text.Split(new string[]{code}, StringSplitOptions.None);
 		
 		if (tsd == null) return res;
 		

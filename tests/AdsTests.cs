@@ -41,6 +41,23 @@ public class AdsTests
         Assert.Contains("IntroMenu.energyText = 5", output);
     }
 
+    // The cloud's settings change between the two energy videos, so the second picks the other provider of the last check.
+    [Fact]
+    public void AForcedVideoPlaysOnceAnIntervalAndASecondVideoPlaysTheProviderItPicked()
+    {
+        var output = HostRun.Run(HostRun.NewSaveFolder(),
+            "call AdManager.DecodeSettingsString {mode:2,providers:[2],parts:[100],interval:20}", "call AdManager.IsRewarded",
+            "call AdManager.ShowIt", "call AdManager.ShowIt", "call AdManager.ShowIt", "seconds 4", "call StatsManager.GetStats TOTAL_NONSKIP_VIDEO_SHOWS",
+            "call AdManager.DecodeSettingsString {mode:1,providers:[1,2],parts:[50,50],interval:20}", "call AdManager.IsRewarded",
+            "call AdManager.DecodeSettingsString {mode:1,providers:[2],parts:[100],interval:20}", "call EnergyManager2.GetRewardedVideo", "seconds 4",
+            "call AdManager.DecodeSettingsString {mode:1,providers:[1],parts:[100],interval:20}", "call EnergyManager2.GetRewardedVideo", "seconds 4",
+            "print AdManager.showRewardedProcess");
+
+        Assert.Contains("StatsManager.GetStats -> 1", output);
+        Assert.Contains("UADS SHOW....", output);
+        Assert.Contains("AdManager.showRewardedProcess = False", output);
+    }
+
     [Fact]
     public void MenuStatesAreSentAsAnalyticsEvents()
     {

@@ -145,6 +145,7 @@ public class KangaballTests
             gotCall.ballsCoords[0].x, gotCall.ballsCoords[0].y, gotCall.ballsCoords[1].x, gotCall.ballsCoords[1].y });
         Assert.Equal(KangaballChallenge.BetType.GEMS, gotCall.challengeBet.type);
         Assert.Equal(1, gotCall.challengeBet.cost);
+        Assert.Equal("", gotCall.ballRecord);
         Assert.Equal(KangaballMessageType.RECORDED_BALL, gotBall.type);
         Assert.Equal(ball.ballRecord, gotBall.ballRecord);
         Assert.Equal(0, gotBall.challengeBet.cost);

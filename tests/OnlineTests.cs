@@ -109,9 +109,12 @@ public class OnlineTests
         var sent = new SocialMessage { reciver = "R1", sender = "S1", timeStamp = "63890000001", text = "$0#1$0#$2#k$2#", type = SocialMessageType.K_CHALLENGE };
 
         var got = PlayerSocialManager.DecodeToSocialMessage(PlayerSocialManager.SocialMessageToString(sent));
+        sent.text = string.Empty;
+        var empty = PlayerSocialManager.DecodeToSocialMessage(PlayerSocialManager.SocialMessageToString(sent));
 
         Assert.Equal(new[] { "R1", "S1", "63890000001", "$0#1$0#$2#k$2#" }, new[] { got.reciver, got.sender, got.timeStamp, got.text });
         Assert.Equal(SocialMessageType.CHALLENGE, got.type);
+        Assert.Equal(new[] { "", "S1" }, new[] { empty.text, empty.sender });
     }
 
     [Fact]

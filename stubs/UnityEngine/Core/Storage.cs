@@ -182,6 +182,7 @@ namespace UnityEngine
         public byte[] bytes { get { return new byte[0]; } }
         public Texture2D texture { get { return new Texture2D(2, 2); } }
         public void LoadImageIntoTexture(Texture2D tex) { }
+        public void Dispose() { }
         public override bool keepWaiting { get { return false; } }
     }
 }

@@ -24,6 +24,7 @@ namespace UnityEngine.Events
 		[NonSerialized] readonly List<UnityAction> listeners = new List<UnityAction>();
 
 		public void AddListener(UnityAction call) { listeners.Add(call); }
+		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke()
 		{
 			foreach (var call in m_PersistentCalls) call.target.SendMessage(call.method);
