@@ -16,7 +16,7 @@ public class DebugInput : MonoBehaviour
         if(Input.GetKeyDown(KeyCode.Z))
         {
             System.DateTime dt = System.DateTime.Now;
-            string formatted = string.Format("{0:yyyy-MM-dd_h-m-s}", dt);
+            string formatted = string.Format("{0:yyyy-MM-dd_H-m-s}", dt);
             string n = screen + "_" + formatted + ".png";
             Application.CaptureScreenshot("SCREEN/" + n);
 

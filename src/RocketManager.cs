@@ -183,17 +183,17 @@ public class RocketManager : MonoBehaviour {
 	public Sprite GetPartSprite(RocketParts part){
 
 
-		// When the inspector array is empty, sprites load on the first call, and each name slot
-		// keeps the last sprite whose name contains that part name.
+		// When the inspector array is empty, sprites load on the first call, and the slot of each
+		// part's value (engines at 14 to 16) keeps the last sprite whose name contains that part name.
 		if (sprites.Length == 0) {
 			
 
 
-			Sprite[] tmp = Resources.LoadAll<Sprite> ("Rocket/rocket.psd");
+			Sprite[] tmp = Resources.LoadAll<Sprite> ("Rocket/rocket");
 
 			string[] partNames = System.Enum.GetNames (typeof(RocketParts));
 
-			sprites = new Sprite[tmp.Length];
+			sprites = new Sprite[(int)RocketParts.ENGINE_3 + 1];
 
 			for (int i = 0; i < partNames.Length; i++) {
 
@@ -201,7 +201,7 @@ public class RocketManager : MonoBehaviour {
 
 					if (itemSprite.name.Contains (partNames [i])) {
 					
-						sprites [i] = itemSprite;
+						sprites [(int)System.Enum.Parse (typeof(RocketParts), partNames [i])] = itemSprite;
 
 					}
 

@@ -39,13 +39,14 @@ public class WorldTests
     {
         var cells = new[] { "4 5", "5 4", "6 4", "6 5", "6 6", "5 6", "4 6", "3 5", "4 4", "4 3" }.Select(c => c.Split(' ')).ToArray();
         const string start = "print RocketManager.rocketPanel.children.1.children.0.gameObject.components.1.interactable";
-        var commands = new[] { "call GameMem.SetOptSaves FIRSTRUN 2" }.Concat(cells.Take(9).SelectMany(c => Travel(c[0], c[1])))
+        var commands = new[] { "call GameMem.SetOptSaves FIRSTRUN 2", "call RocketManager.GetPartSprite ENGINE_2" }.Concat(cells.Take(9).SelectMany(c => Travel(c[0], c[1])))
             .Concat(new[] { "call IntroMenu.RocketButton", "seconds 6", start, "call IntroMenu.HomeButton", "print TouchCameraController.enabled" })
             .Concat(Travel(cells[9][0], cells[9][1]))
             .Concat(new[] { "call IntroMenu.RocketButton", "seconds 7", "print RocketManager.rocketParts.Count", start,
                 "call IntroMenu.StartRocketButton", "seconds 2", "print WorldManager.currentWorldName", "print Intro2.currentPoolName" });
         var output = HostRun.Run(HostRun.NewSaveFolder(), commands.ToArray());
 
+        Assert.Contains("GetPartSprite -> rocket_ENGINE_2 (Sprite)", output);
         Assert.Contains("interactable = False", output);
         Assert.Contains("TouchCameraController.enabled = False", output);
         Assert.Contains("rocketParts.Count = 10", output);
