@@ -167,8 +167,8 @@ public class TaskManager2 : MonoBehaviour {
         TaskTypes taskType = GetTaskType(taskName);
         StatsNames linkedStat = GetLinkedStat(taskName);
 
-        if (linkedStat.ToString().Contains("MAX_") && taskName != TaskNames.DO_X_COMBO) {
-            oneGame = true;
+        if (linkedStat.ToString().Contains("MAX_")) {
+            oneGame = CorrectOneGameByTaskName(taskName, true);
         }
         switch (taskType) {
             case TaskTypes.INC_X:
