@@ -211,7 +211,6 @@ public class TrackObj : MonoBehaviour {
             if (timer >= nextTime)
             {
                 bool ok = false;
-                int toAdd = 0;
                 while (!ok)
                 {
                     if (tick >= savedTimeStep.Count - 1)
@@ -221,7 +220,6 @@ public class TrackObj : MonoBehaviour {
                     }
                     if (timer >= savedTimeStep[tick + 1])
                     { 
-                        toAdd++;
                         tick++;
                     }
                     else ok = true;
