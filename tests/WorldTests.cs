@@ -20,7 +20,7 @@ public class WorldTests
     {
         var save = HostRun.NewSaveFolder();
         var output = HostRun.Run(save, "call GameMem.SetOptSaves FIRSTRUN 2", "call IntroMenu.MapButton", "find GameMem/Map",
-            "set MapManager.startMeters 100", "call MapManager.ChooseCell 5 4", "call IntroMenu.GOButton", "seconds 5", "call KangooControl.SetGodMode 100 false", "seconds 45",
+            "set MapManager.startMeters 100", "call MapManager.ChooseCell 5 4", "call Random.InitState 7", "call IntroMenu.GOButton", "seconds 5", "call KangooControl.SetGodMode 100 false", "seconds 45",
             "print GenLevel.currentTheme", "print StatsManager.statsList.TOTAL_OPENED_MAP_CELLS", "scene untro", "frames 2",
             "print Intro2.currentPoolName", "print WorldManager.worldPlayer.currentCell.coords.y", "find GameMem/Map/5-4_FOREST");
         var again = HostRun.Run(save, "find GameMem/Map");
