@@ -176,7 +176,7 @@ public class Kangaball : MonoBehaviour
         // right edge at depth 31, and spans 1 to 6 units above the basket. For example, a basket
         // at (0,3) with the right edge at x=10 gives x from 2.5 to 7.5 and y from 4 to 9.
         float a = basketPos.x + 2.5f;
-        float b = UnityEngine.Camera.main.ViewportToWorldPoint(new UnityEngine.Vector3(1f, 0f, 31f)).x-2.5f;
+        float b = Camera.main.ViewportToWorldPoint(new Vector3(1f, 0f, 31f)).x-2.5f;
         spawnRect = new Rect(new Vector2(a, basketPos.y + 1f), new Vector2(b - a, 5f));
         // Under external management no ball is spawned here and the component stays disabled; the
         // challenge gets the turn, and ExternalNewShot later places the ball and enables Update.

@@ -356,7 +356,7 @@ public class KangaballChallenge : MonoBehaviour {
 		value = PlayerSocialManager.GetStringValue(sm.text, SCREEN_SIZE);
 		if (value != "NONE")
 		{
-			string[] screenSize = value.Split(new string[] { "x" }, System.StringSplitOptions.RemoveEmptyEntries);
+			string[] screenSize = value.Split(new string[] { "x" }, StringSplitOptions.RemoveEmptyEntries);
 			km.screenSize = new Vector2(int.Parse(screenSize[0]), int.Parse(screenSize[1]));
 		}
 		
@@ -381,11 +381,11 @@ public class KangaballChallenge : MonoBehaviour {
 			if (value.Contains("v"))
 			{
 				km.ballsCoords=new List<Vector3>();
-				string[] ballCoords = value.Split(new string[] { "v" }, System.StringSplitOptions.RemoveEmptyEntries);
+				string[] ballCoords = value.Split(new string[] { "v" }, StringSplitOptions.RemoveEmptyEntries);
 				foreach (string s in ballCoords)
 				{	
 					if (!s.Contains(","))continue;
-					string[] vc = s.Split(new string[] { "," }, System.StringSplitOptions.RemoveEmptyEntries);
+					string[] vc = s.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
 					km.ballsCoords.Add(new Vector3(float.Parse(vc[0], CultureInfo.InvariantCulture), float.Parse(vc[1], CultureInfo.InvariantCulture)));
 				}
 			}
@@ -475,7 +475,7 @@ public class KangaballChallenge : MonoBehaviour {
 		if (km.type == KangaballMessageType.RECORDED_BALL && km.key==currentKey)
 		{
 			RecordedBall rb=new RecordedBall();
-			string[] data=km.ballRecord.Split(new string[] { "@" }, System.StringSplitOptions.RemoveEmptyEntries);
+			string[] data=km.ballRecord.Split(new string[] { "@" }, StringSplitOptions.RemoveEmptyEntries);
 			rb.ID=int.Parse(data[0]);
 			rb.savedBall=data[1];
 			friendsBalls.Add(rb);

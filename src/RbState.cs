@@ -2,7 +2,7 @@ using System;
 using System.Xml.Serialization;
 using UnityEngine;
 
-[System.Serializable]
+[Serializable]
 public class RbState
 {
     public Vector3 pos;
