@@ -39,7 +39,7 @@ public class KangaballLevel : MonoBehaviour
 
     public Transform CreateBasket()
     {
-        GameObject b = GameObject.Instantiate(basketPrefab) as GameObject;
+        GameObject b = GameObject.Instantiate(basketPrefab);
         return b.transform;
     }
 
@@ -64,7 +64,7 @@ public class KangaballLevel : MonoBehaviour
         yield return null;
 
         basketPos += Vector3.right * 55;
-        var plane = GameObject.Instantiate(emptyPlanePrefab) as GameObject;
+        var plane = GameObject.Instantiate(emptyPlanePrefab);
         objs.Add(plane);
         plane.transform.position = basketPos;
 
@@ -105,11 +105,11 @@ public class KangaballLevel : MonoBehaviour
         }
         SoundList._SL.PlaySound(SoundList.Sounds.Whoosh);
 
-        var ball = GameObject.Instantiate(ballPrefab) as GameObject;
+        var ball = GameObject.Instantiate(ballPrefab);
         objs.Add(ball);
         ball.transform.position = new Vector3(basketPos.x + 5, basketPos.y + 5, -5);
 
-        var shadow = GameObject.Instantiate(ballShadowPrefab) as GameObject;
+        var shadow = GameObject.Instantiate(ballShadowPrefab);
         objs.Add(shadow);
         shadow.transform.position = ball.transform.position;
         // Parenting makes the shadow follow the ball and be destroyed along with it.
