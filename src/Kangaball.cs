@@ -959,8 +959,7 @@ public class Kangaball : MonoBehaviour
     {
         // Rounds to two decimals: 1.236 becomes 123.6, then 124, then 1.24. Mathf.Round sends
         // exact halves to the even integer.
-        a = Mathf.Round(a * 100f)*0.01f;
-        return a;
+        return Mathf.Round(a * 100f)*0.01f;
     }
 
     string SerilizationShot(SavedBall b)

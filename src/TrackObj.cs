@@ -250,8 +250,7 @@ public class TrackObj : MonoBehaviour {
             }
             else
             {
-                Vector3 p = Vector3.Lerp(savedPos[tick], savedPos[tick + 1], (timer - savedTimeStep[tick]) / interval);
-                ghostRb.position = p;
+                ghostRb.position = Vector3.Lerp(savedPos[tick], savedPos[tick + 1], (timer - savedTimeStep[tick]) / interval);
                 ghostRb.velocity = Vector3.Lerp(savedVel[tick], savedVel[tick + 1], (timer - savedTimeStep[tick]) / interval);
             }
 
