@@ -114,22 +114,22 @@ public class KangaballChallenge : MonoBehaviour {
 
             break;
 		}
-		bool ups = true;
+		bool canBet = true;
         if (bet.type == BetType.COINS && StatsManager._ST.GetStats(StatsNames.MAIN_COINS) < bet.cost)
         {
-            ups = false;
+            canBet = false;
         }
         if (bet.type == BetType.GEMS && StatsManager._ST.GetStats(StatsNames.MAIN_GEMS) < bet.cost)
         {
-            ups = false;
+            canBet = false;
         }
         t.FindChild ("ChallengeCallPanel/WinPanel/BetBKG/Image").GetComponent<Image> ().sprite = IconsManager._IM.icons [(int)bet.type];
 		t.FindChild ("ChallengeCallPanel/WinPanel/BetBKG/Text").GetComponent<Text> ().text = bet.cost.ToString ();
-		if (ups)
+		if (canBet)
 		{
 			SetCurrentBet (bet);
 		}
-		t.FindChild ("ChallengeCallPanel/WinPanel/BetBKG").GetComponent<Button> ().interactable = ups;
+		t.FindChild ("ChallengeCallPanel/WinPanel/BetBKG").GetComponent<Button> ().interactable = canBet;
 	}
 
 
@@ -427,16 +427,16 @@ public class KangaballChallenge : MonoBehaviour {
 		messagesList.Add (km);
 		if (km.type == KangaballMessageType.CALL_CHALLENGE && callState == CallState.NONE)
 		{
-			bool ups = IsValidBet(km.challengeBet);
+			bool canBet = IsValidBet(km.challengeBet);
             if (km.challengeBet.type ==BetType.COINS && StatsManager._ST.GetStats(StatsNames.MAIN_COINS) < km.challengeBet.cost)
             {
-                ups = false;
+                canBet = false;
             }
             if (km.challengeBet.type == BetType.GEMS && StatsManager._ST.GetStats(StatsNames.MAIN_GEMS) < km.challengeBet.cost)
             {
-                ups = false;
+                canBet = false;
             }
-            if (ups)
+            if (canBet)
             {
                 int fbId = FacebookAPI._FB.GetFrienFromListByPlayFabId(km.sender);
                 currentKey = km.key;
