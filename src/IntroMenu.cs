@@ -178,9 +178,9 @@ public class IntroMenu : MonoBehaviour
         }
 
         energyText.transform.parent.FindChild("Image").GetComponent<uTweenScale>().Play(PlayDirection.Toggle);
-        int a = EnergyManager2._EM2.CalcCurrentEnergy();
+        int energy = EnergyManager2._EM2.CalcCurrentEnergy();
 
-        energyText.text = a.ToString();
+        energyText.text = energy.ToString();
 
 
     }
@@ -470,14 +470,14 @@ public class IntroMenu : MonoBehaviour
 
     private void SetOptionsText()
     {
-        TimeSpan obj = TimeSpan.FromSeconds(GameTimer._GT.GetAllGameTimer());
-        string formatGameTimer = string.Format("{0:00}:{1:00}:{2:00}", obj.Days, obj.Hours, obj.Minutes);
+        TimeSpan gameTime = TimeSpan.FromSeconds(GameTimer._GT.GetAllGameTimer());
+        string formatGameTimer = string.Format("{0:00}:{1:00}:{2:00}", gameTime.Days, gameTime.Hours, gameTime.Minutes);
 
-        UnityEngine.UI.Text text = canvas.FindChild("ConsolePanel").FindChild("WinPanel").FindChild("Panel").FindChild("Panel")
-            .FindChild("Scroll View").FindChild("Viewport").GetChild(0).GetChild(0).GetComponent<UnityEngine.UI.Text>();
+        Text text = canvas.FindChild("ConsolePanel").FindChild("WinPanel").FindChild("Panel").FindChild("Panel")
+            .FindChild("Scroll View").FindChild("Viewport").GetChild(0).GetChild(0).GetComponent<Text>();
         text.text = "All Game Time: " + formatGameTimer + "\n";
-        float r = (int)obj.TotalMinutes / (float)StatsManager._ST.GetStats(StatsNames.TOTAL_REWARDED_VIDEO_SHOWS);
-        text.text += "GAMETIME/AD: " + (int)obj.TotalMinutes + "/" + StatsManager._ST.GetStats(StatsNames.TOTAL_REWARDED_VIDEO_SHOWS) + " =  every " + r + " minutes\n";
+        float r = (int)gameTime.TotalMinutes / (float)StatsManager._ST.GetStats(StatsNames.TOTAL_REWARDED_VIDEO_SHOWS);
+        text.text += "GAMETIME/AD: " + (int)gameTime.TotalMinutes + "/" + StatsManager._ST.GetStats(StatsNames.TOTAL_REWARDED_VIDEO_SHOWS) + " =  every " + r + " minutes\n";
         text.text += ">>>>>>> Timers <<<<<<\n";
         foreach (float timer in GameTimer._GT.timeList)
         {
@@ -519,12 +519,12 @@ public class IntroMenu : MonoBehaviour
 
         if (energy)
         {
-            if (this.menuState != MenuState.MAP)
+            if (menuState != MenuState.MAP)
             {
                 botomPanel.gameObject.SetActive(false);
                 canvas.FindChild("TopPanel").gameObject.SetActive(false);
             }
-            this.UpdateEnergyText();
+            UpdateEnergyText();
             MapManager._MP.AnimateGo();
             if (Intro_Key._IK != null)
             {
