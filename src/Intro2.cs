@@ -9,7 +9,7 @@ public class Intro2 : MonoBehaviour {
 
 
     void Awake() {
-        Intro2._I2 = this;
+        _I2 = this;
     }
 
     void Start () {}
@@ -26,7 +26,7 @@ public class Intro2 : MonoBehaviour {
             }
         }
 
-        GenLevel._GL.SetSkyTheme(this.currentPoolName);
+        GenLevel._GL.SetSkyTheme(currentPoolName);
         yield return StartCoroutine(GenLevel._GL.CreateLevelPool(currentPoolName));
 
 

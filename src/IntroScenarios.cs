@@ -39,7 +39,7 @@ public class IntroScenarios : MonoBehaviour
 
     IEnumerator IntroCameraForward()
     {
-        Transform cam = UnityEngine.Camera.main.GetComponent<Transform>();
+        Transform cam = Camera.main.GetComponent<Transform>();
         Vector3 start = new Vector3(-11, 1, -11);
         Vector3 end = new Vector3(-4.2f, 1, -6.85f);
         Vector3 dir = end - start;
