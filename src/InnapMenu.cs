@@ -13,7 +13,7 @@ public class InnapMenu : MonoBehaviour {
     public Text starsText;
 
     internal enum InnapState { NONE, WAIT, COMPLETE, FAIL }
-    internal InnapMenu.InnapState innapState = InnapMenu.InnapState.NONE;
+    internal InnapState innapState = InnapState.NONE;
 
 
     void Awake() {
@@ -109,35 +109,35 @@ public class InnapMenu : MonoBehaviour {
     }
 
     public void InnapProcess() {
-        if (this.innapState == InnapMenu.InnapState.NONE) {
-            base.StartCoroutine(this.BuyProcess());
+        if (innapState == InnapState.NONE) {
+            StartCoroutine(BuyProcess());
         }
     }
 
     private IEnumerator BuyProcess() {
-        this.innapState = InnapMenu.InnapState.WAIT;
+        innapState = InnapState.WAIT;
 
         var blockPanel = transform.parent.FindChild("InnapBlockPanel");
         blockPanel.GetChild(0).GetComponent<Text>().text = LocM2._LC2.GetLocText("pleaseWait", LocType.STATS) + "!";
         blockPanel.gameObject.SetActive(true);
 
 
-        while (this.innapState == InnapMenu.InnapState.WAIT) {
+        while (innapState == InnapState.WAIT) {
             yield return null;
         }
 
-        if (this.innapState == InnapMenu.InnapState.FAIL) {
+        if (innapState == InnapState.FAIL) {
             blockPanel.GetChild(0).GetComponent<Text>().text = LocM2._LC2.GetLocText("checkInternet", LocType.STATS) + "!";
             while (!Input.GetButtonDown("Fire1")) {
                 yield return null;
             }
         }
 
-        if (this.innapState == InnapMenu.InnapState.COMPLETE) {
+        if (innapState == InnapState.COMPLETE) {
             
         }
 
         blockPanel.gameObject.SetActive(false);
-        this.innapState = InnapMenu.InnapState.NONE;
+        innapState = InnapState.NONE;
     }
 }
