@@ -45,7 +45,7 @@ public class EnergyManager2 : MonoBehaviour {
 
         mainState = GetSavedState();
         if (mainState == null) {
-            mainState = new EnergyState2(5, GetTotalSeconds());
+            mainState = new EnergyState2(max, GetTotalSeconds());
         }
 
         if (mainState.energy < max) {
