@@ -72,7 +72,7 @@ public class Fortune : MonoBehaviour
 		{
 			p = new FortunePrize();
 			p.type = 0;
-			p.count = (int)((pf*2)/i);
+			p.count = (pf*2)/i;
 			p.spriteID = 0;
 			prizes.Add(p);
 		}
@@ -149,7 +149,7 @@ public class Fortune : MonoBehaviour
 			{
 				c = lightC;
 			}
-			UICircle cr = r.GetComponent <UnityEngine.UI.Extensions.UICircle>();
+			UICircle cr = r.GetComponent <UICircle>();
 			cr.color = c;
 			segmentsColors.Add(cr);
 			light = !light;
@@ -203,7 +203,7 @@ public class Fortune : MonoBehaviour
 	}
 	Color GetHexColor(int r, int g, int b, int a)
 	{
-		return(new Color((float)r/255f,(float)g/255f,(float)b/255f,(float)a/255f));
+		return(new Color(r/255f,g/255f,b/255f,a/255f));
 	}
 	IEnumerator RotateWheel()
     {
