@@ -42,11 +42,11 @@ public class Store : MonoBehaviour
             {
                 if (item.shopSort == i)
                 {
-                    GameObject IB = Instantiate(itemButtonPrefab);
-                    IB.name = "shop_item_" + i.ToString();
-                    IB.GetComponent<StoreItemButton>().mainID = item.ID;
-                    IB.GetComponent<Image>().sprite = GamesMarket._Market.iconsList[item.iconID];
-                    IB.GetComponent<RectTransform>().SetParent(content.transform, false);
+                    GameObject itemButton = Instantiate(itemButtonPrefab);
+                    itemButton.name = "shop_item_" + i.ToString();
+                    itemButton.GetComponent<StoreItemButton>().mainID = item.ID;
+                    itemButton.GetComponent<Image>().sprite = GamesMarket._Market.iconsList[item.iconID];
+                    itemButton.GetComponent<RectTransform>().SetParent(content.transform, false);
                 }
             }
         }
@@ -69,7 +69,7 @@ public class Store : MonoBehaviour
         RectTransform itemDescr = IntroMenu._IM.storePanel.FindChild("ItemAndAmulet").FindChild("Item").GetComponent<RectTransform>();
         Image itemImage = itemDescr.FindChild("TopPanel").FindChild("ItemImage").GetComponent<Image>();
 
-        itemImage.sprite = GamesMarket._Market.iconsList[item.iconID]; ;
+        itemImage.sprite = GamesMarket._Market.iconsList[item.iconID];
         itemDescr.FindChild("TopPanel").FindChild("TitlePanel").FindChild("Title").GetComponent<Text>().text = LocM2._LC2.GetLocText(item.locName, LocType.ITEMS);
 
         Text priceCoinText = itemDescr.FindChild("TopPanel").FindChild("TitlePanel").FindChild("CoinPricePanel").FindChild("Text").GetComponent<Text>();
@@ -446,7 +446,7 @@ public class Store : MonoBehaviour
         RectTransform itemDescr = IntroMenu._IM.storePanel.FindChild("ItemAndAmulet").FindChild("Item").GetComponent<RectTransform>();
         Image itemImage = itemDescr.FindChild("TopPanel").FindChild("ItemImage").GetComponent<Image>();
 
-        GameObject dragGO = GameObject.Instantiate(uiDragIconPrefab);
+        GameObject dragGO = Instantiate(uiDragIconPrefab);
         Image drager = dragGO.GetComponent<Image>();
 
         drager.rectTransform.position = Input.mousePosition;
@@ -493,15 +493,15 @@ public class Store : MonoBehaviour
 
     private int GetSameIconsOnAmulet(int itemID)
     {
-        int sameItems = 0;
+        int slot = 0;
 
         foreach (int i in GamesMarket._Market.equipedList)
         {
             if (i == itemID)
             {
-                return sameItems;
+                return slot;
             }
-            sameItems++;
+            slot++;
         }
         return -1;
     }
