@@ -165,8 +165,7 @@ public class SuitsManager : MonoBehaviour
 
     private Texture2D LoadTexture(string path)
     {
-        Texture2D text = Resources.Load<Texture2D>(path);
-        return text;
+        return Resources.Load<Texture2D>(path);
     }
 
 
