@@ -98,7 +98,7 @@ public class LocM2 : MonoBehaviour {
 		}
 
 		// The saved string is the enum name written by SaveCurrentLang.
-		lang = (SystemLanguage)System.Enum.Parse(typeof(SystemLanguage), s);
+		lang = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), s);
 		SetupLang();
 	}
 
@@ -229,17 +229,14 @@ public class LocM2 : MonoBehaviour {
 			break;	
 		}
 
-		TextAsset tA = GetLocalizationText(rez);
-		return tA;
+		return GetLocalizationText(rez);
 	}
 
 
 
 	TextAsset GetLocalizationText(string name)
 	{
-		TextAsset files = Resources.Load("Localizations/" + name) as TextAsset;
-
-		return files;
+		return Resources.Load("Localizations/" + name) as TextAsset;
 	}
 
 	public string GetLocText (string key, LocType type) {
