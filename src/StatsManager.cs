@@ -229,13 +229,13 @@ public class StatsManager : MonoBehaviour
 	public static StatsNames TempToRealStatsNames(SessionStats stat, string prefix)
 	{
 		StatsNames sn = StatsNames.NONE;
-		string[] n = System.Enum.GetNames(typeof(StatsNames));
+		string[] n = Enum.GetNames(typeof(StatsNames));
 		foreach (string item in n) 
 		{
 			
 			if (item== prefix+stat.ToString())
 			{
-				sn = (StatsNames)(int)System.Enum.Parse(typeof(StatsNames), item);
+				sn = (StatsNames)Enum.Parse(typeof(StatsNames), item);
 			}
 		}
 		Debug.Log(stat + " >>> " + sn);
@@ -246,7 +246,7 @@ public class StatsManager : MonoBehaviour
 	public static SessionStats StatsNamesToSessions(StatsNames stat)
 	{
 		SessionStats sn = SessionStats.NONE;
-		string[] n = System.Enum.GetNames(typeof(SessionStats));
+		string[] n = Enum.GetNames(typeof(SessionStats));
 		string s = stat.ToString().Replace("TOTAL_",string.Empty);
 		s = s.ToString().Replace("MAX_",string.Empty);
 		foreach (string item in n) 
@@ -254,7 +254,7 @@ public class StatsManager : MonoBehaviour
 			
 			if (item== s)
 			{
-				sn = (SessionStats)(int)System.Enum.Parse(typeof(SessionStats), item);
+				sn = (SessionStats)Enum.Parse(typeof(SessionStats), item);
 			}
 		}
 		return sn;
