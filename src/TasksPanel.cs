@@ -187,7 +187,7 @@ public class TasksPanel : MonoBehaviour
 		{
 			if(t.complete)
 			{
-				completeList.Add( ((CanvasGroup)tasks[c].transform.FindChild("Panel").GetComponent<CanvasGroup>()) );
+				completeList.Add( tasks[c].transform.FindChild("Panel").GetComponent<CanvasGroup>() );
 
 				uTweenScale[] ss = tasks[c].GetComponentsInChildren<uTweenScale>(); 
 				for(int i = 0; i < t.stars;i++)
@@ -197,7 +197,7 @@ public class TasksPanel : MonoBehaviour
 			}
 			else
 			{
-				completeList.Add( ((CanvasGroup)tasks[c].GetComponent<CanvasGroup>()) );
+				completeList.Add( tasks[c].GetComponent<CanvasGroup>() );
 			}
 			c++;
 		}
@@ -529,7 +529,7 @@ public class TasksPanel : MonoBehaviour
 
         for(int i = 0; i < starCount; i++)
         {
-            GameObject E = GameObject.Instantiate(es);
+            GameObject E = Instantiate(es);
 
             RectTransform E_RT = E.GetComponent<RectTransform>(); 
 
