@@ -93,8 +93,8 @@ public class WimpManager : MonoBehaviour {
 	}
 
 	GameObject GetWimp (string path,MapCellType sceneType) {
-		GameObject obj = (GameObject)Resources.Load (path);
-		return Instantiate (obj) as GameObject;
+		GameObject prefab = (GameObject)Resources.Load (path);
+		return Instantiate (prefab);
 	}
 
 	void PlaceWimp (GameObject wimp,SceneWimpType type,MapCellType sceneScheme) {
