@@ -175,7 +175,7 @@ public class KangooControl : MonoBehaviour {
 
 			yield return new WaitForSeconds (0.1f);
 
-			Transform rhino = ((GameObject)Instantiate (rhinoRidePrefab, Vector3.zero, Quaternion.identity)).transform;
+			Transform rhino = Instantiate (rhinoRidePrefab, Vector3.zero, Quaternion.identity).transform;
 
 			SuitsManager._SM.SetKeyByType (rhino, SuitsManager.BodyType.RHINO);
 
@@ -457,7 +457,7 @@ public class KangooControl : MonoBehaviour {
 	/// bird fly off, returns the run type to Simple and lifts the hero out of the pit if needed.
 	/// </summary>
 	private void BirdAway(bool blink){
-		bird = !true;
+		bird = false;
 		_animator.SetBool ("bird", false);
 
 		GameManager._GM.PufRhino (myTransform);
@@ -793,7 +793,7 @@ public class KangooControl : MonoBehaviour {
 
 		// In Simple run type, a falling body gains 0.3 extra downward speed per step (0.6 on the
 		// rhino).
-		if (rb.velocity.y < 0 && (int)GameManager._GM.runType == (int)GameManager.RunType.Simple && !grounded) {
+		if (rb.velocity.y < 0 && GameManager._GM.runType == GameManager.RunType.Simple && !grounded) {
 			if (rhinoRide) {
 				rb.velocity -= Vector3.up * 0.6f;
 			} else {
@@ -885,7 +885,7 @@ public class KangooControl : MonoBehaviour {
 
 	void GroundCorrection (float ground)
 	{
-		this.myTransform.position = new Vector3 (myTransform.position.x, ground, myTransform.position.z);
+		myTransform.position = new Vector3 (myTransform.position.x, ground, myTransform.position.z);
 	}
 		
 	/// <summary>
@@ -1061,7 +1061,7 @@ public class KangooControl : MonoBehaviour {
 		FlareText._FT.ShowMessage (LocM2._LC2.GetLocText ("oops!", LocType.MESSAGES), 2.0f, 0.7f, Color.magenta);
 
 		if (myTransform.position.y > GameManager._GM.gameOverPit) {
-			Transform ragdoll = ((GameObject)Instantiate (raggdoll, myTransform.position, Quaternion.Euler (0, 90, 0))).transform;
+			Transform ragdoll = Instantiate (raggdoll, myTransform.position, Quaternion.Euler (0, 90, 0)).transform;
 
 			SuitsManager._SM.SetKeyByType (ragdoll, SuitsManager.BodyType.DOLL);
 
