@@ -497,7 +497,7 @@ public class GenLevel : MonoBehaviour {
 
 	private void SetMask(LevelBlock old_lb, LevelBlock new_lb)
 	{
-		Material maskMat = (Material)Object.Instantiate(maskMaterial);
+		Material maskMat = Object.Instantiate(maskMaterial);
 		maskMat.SetTexture("_MainTex", old_lb.GetMeshRenderer().sharedMaterial.GetTexture("_MainTex"));
 		maskMat.SetTexture("_SecTex", new_lb.GetMeshRenderer().sharedMaterial.GetTexture("_MainTex"));
 		old_lb.SetMask(maskMat);
