@@ -22,12 +22,10 @@ public class PrefabsPoolManager : MonoBehaviour
     }
     string[] GetTextBlock(string s, string separator)
     {
-        string[] strs = s.Split(new string[] { separator }, System.StringSplitOptions.RemoveEmptyEntries);
-        return strs;
+        return s.Split(new string[] { separator }, System.StringSplitOptions.RemoveEmptyEntries);
     }
     string[] SplitTextBlock(string s)
     {
-        string[] strs = s.Split('\n');
-        return strs;
+        return s.Split('\n');
     }
 }
