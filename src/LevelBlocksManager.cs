@@ -56,7 +56,7 @@ public class LevelPool: BasePool
 			lb.mainPoolID = i;
 			AddType(lb.levelBlockType, i);
 			currentSetupID = i;
-			elementsPool.Add (new pools.PoolManage(elements[i],1,emptyHandler, true));
+			elementsPool.Add (new PoolManage(elements[i],1,emptyHandler, true));
 			yield return null;
 			elementsPool[i].prePopulate(0);
 			yield return null;
