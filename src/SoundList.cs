@@ -70,9 +70,9 @@ public class SoundList : MonoBehaviour {
         }
     }
     void SetupMusic() {
-        string clipid = Application.loadedLevelName;
+        string levelName = Application.loadedLevelName;
         string musicPath = string.Empty;
-        switch (clipid) {
+        switch (levelName) {
             case "01-1":
                 if (SuitsManager._SM.currentTheme == SuitsManager.SuitTheme.SPACE)
                     musicPath = "Music/136_full_playing-outside_0188";
