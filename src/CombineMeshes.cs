@@ -30,7 +30,7 @@ public class CombineMeshes : MonoBehaviour
 		}
 		Mesh mesh = new Mesh();
 		mesh.CombineMeshes (combine);
-		transform.transform.GetComponent<MeshFilter>().mesh = mesh;
-		transform.transform.gameObject.SetActive(true);
+		transform.GetComponent<MeshFilter>().mesh = mesh;
+		transform.gameObject.SetActive(true);
 	}
 }
