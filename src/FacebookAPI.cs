@@ -141,34 +141,34 @@ public class FacebookAPI : MonoBehaviour {
 
     void GetFriends(string jsonString) {
 
-        var janko = Json.Deserialize(jsonString) as Dictionary<string, object>;
+        var response = Json.Deserialize(jsonString) as Dictionary<string, object>;
         object friendsH;
 
         List<object> list = new List<object>();
 
 
-        if (janko.TryGetValue("friends", out friendsH)) {
+        if (response.TryGetValue("friends", out friendsH)) {
             list = (List<object>)(((Dictionary<string, object>)friendsH)["data"]);
 
             int i = 0;
             foreach (object v in list) {
 
                 var dict = (Dictionary<string, object>)list[i];
-                Dictionary<string, string> froowd = new Dictionary<string, string>();
+                Dictionary<string, string> friendData = new Dictionary<string, string>();
 
-                froowd["id"] = (string)dict["id"];
-                froowd["name"] = (string)dict["name"];
+                friendData["id"] = (string)dict["id"];
+                friendData["name"] = (string)dict["name"];
 
                 UserFB friend = new UserFB();
-                friend.ID = froowd["id"];
-                friend.FULL_NAME = froowd["name"];
+                friend.ID = friendData["id"];
+                friend.FULL_NAME = friendData["name"];
 
                 string[] n = friend.FULL_NAME.Split(' ');
 
                 friend.NAME = n[0];
                 Debug.Log("USER NAME>" + friend.NAME);
                 friendsList.Add(friend);
-                Debug.Log("FRIEND_NAME " + i + " >" + froowd["name"] + " id:" + froowd["id"]);
+                Debug.Log("FRIEND_NAME " + i + " >" + friendData["name"] + " id:" + friendData["id"]);
                 i++;
 
 
