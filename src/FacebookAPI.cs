@@ -185,15 +185,15 @@ public class FacebookAPI : MonoBehaviour {
     }
 
 
-    IEnumerator UserImage(int id, string _url) {
-        WWW url = new WWW(_url);
+    IEnumerator UserImage(int id, string url) {
+        WWW www = new WWW(url);
 
         Texture2D textFb2 = new Texture2D(128, 128, TextureFormat.DXT1, false);
-        yield return url;
+        yield return www;
 
-        url.LoadImageIntoTexture(textFb2);
-        if (url.error == null) this.friendsList[id].ICON = Sprite.Create(textFb2, new Rect(0, 0, textFb2.width, textFb2.height), new Vector2(0.5f, 0.5f));
-        url.Dispose();
+        www.LoadImageIntoTexture(textFb2);
+        if (www.error == null) this.friendsList[id].ICON = Sprite.Create(textFb2, new Rect(0, 0, textFb2.width, textFb2.height), new Vector2(0.5f, 0.5f));
+        www.Dispose();
     }
 
     public void UpdateScoreAvatar(string fbID) {
@@ -336,13 +336,13 @@ public class FacebookAPI : MonoBehaviour {
         string[] vals = splitParams[0].Split('=');
         string[] refers = vals[1].Split('_');
 
-        int _fbID = 0;
+        int index = 0;
 
         if (fbID) {
-            _fbID = 1;
+            index = 1;
         }
 
-        refer = refers[_fbID];
+        refer = refers[index];
 
         return refer;
     }
