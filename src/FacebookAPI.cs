@@ -252,7 +252,7 @@ public class FacebookAPI : MonoBehaviour {
 
 
 
-    public IEnumerator LoadMe(string url, System.Action<Sprite> result) {
+    public IEnumerator LoadMe(string url, Action<Sprite> result) {
         var www = new WWW(url);
         yield return www;
 
