@@ -10,7 +10,7 @@ public static class Invite
 
         string prefixUrl = PlayfabCloud._PC.GetRedirectUrl();
 
-        string packURL = string.Empty;
+        string facebookID = string.Empty;
         string playfabID = string.Empty;
 
         string url = string.Empty;
@@ -23,10 +23,10 @@ public static class Invite
         else
         {
             prefixUrl += "invite_android.php?fb_id=";
-            packURL = FacebookAPI._FB.friendsList[0].ID;
+            facebookID = FacebookAPI._FB.friendsList[0].ID;
             playfabID = FacebookAPI._FB.friendsList[0].PLAYFAB_ID;
 
-            url = prefixUrl + packURL + "&pf_id="+ playfabID;
+            url = prefixUrl + facebookID + "&pf_id="+ playfabID;
         }
 
         Debug.Log(">>>" + url + "<<<");
