@@ -104,8 +104,7 @@ public class PlayFabManager : MonoBehaviour {
 			GameMem._GM.playFabInit = ServisStatus.INIT;
 			FacebookAPI._FB.friendsList[0].PLAYFAB_ID = result.PlayFabId;
 			Debug.Log("NewlyCreated>>"+result.NewlyCreated);
-			bool newCreated = result.NewlyCreated;
-			if(newCreated) {
+			if(result.NewlyCreated) {
 				     SetNewPlayerData(FacebookAPI._FB.friendsList[0].FULL_NAME, FacebookAPI._FB.friendsList[0].ID);
 				     PlayfabCloud._PC.SendFirst();
 			}
