@@ -228,7 +228,7 @@ public class PlayerSocialManager : MonoBehaviour {
 	public void CreateAndSendMessage(string reciverID,  string text, SocialMessageType type)
 	{
 		SocialMessage sm = new SocialMessage();
-		sm.timeStamp = PlayerSocialManager.GetCurrentTimeTotalSeconds().ToString();
+		sm.timeStamp = GetCurrentTimeTotalSeconds().ToString();
 		
 		sm.reciver = reciverID;
 		
