@@ -212,14 +212,13 @@ public class PlayerSocialManager : MonoBehaviour {
 		
 		string res = "NONE";
 		
-		string code = valueCode;
 		text = "hack"+text;
 		
-		string[] tsd = text.Split(new string[]{code}, StringSplitOptions.None);
+		string[] parts = text.Split(new string[]{valueCode}, StringSplitOptions.None);
 		
-		if (tsd == null) return res;
+		if (parts == null) return res;
 		
-		if (tsd.Length>1) res = tsd[1];
+		if (parts.Length>1) res = parts[1];
 		return res;
 	}
 	
