@@ -255,25 +255,22 @@ public class PlayerSocialManager : MonoBehaviour {
 		
 		DateTime lastDate = DateTime.FromBinary(last);
 		TimeSpan elapsed = DateTime.UtcNow -lastDate;
-		double secondsPass = elapsed.TotalSeconds;
+		return elapsed.TotalSeconds;
 		
 
-		return secondsPass;
 	}//END  SECS
 	public  double AddSeconds(int seconds)
 	{
-		double TotalSeconds = GetCurrentTimeTotalSeconds ()+seconds ;
+		return GetCurrentTimeTotalSeconds ()+seconds ;
 		
 		
-		return TotalSeconds;
 	}//END  SECS
 	
 	public static long GetCurrentTimeTotalSeconds()
 	{
 		TimeSpan currentTime = new TimeSpan(DateTime.UtcNow.Ticks);
-		long TotalSeconds = (long)currentTime.TotalSeconds;
+		return (long)currentTime.TotalSeconds;
 
-		return TotalSeconds;
 		
 	}//END TIME
 	
