@@ -196,7 +196,7 @@ public class MapGen : MonoBehaviour {
 	}
 
 	GameObject CreateCell (MapCellType type) {
-		GameObject cell = Instantiate (cellPrefab) as GameObject;
+		GameObject cell = Instantiate (cellPrefab);
 		cell.transform.GetChild (0).GetComponent<TextMesh> ().text = type.ToString ();
 		return cell;
 	}
