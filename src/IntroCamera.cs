@@ -20,7 +20,7 @@ public class IntroCamera : MonoBehaviour {
 
     // Use this for initialization
     void Awake() {
-        IntroCamera._IC = this;
+        _IC = this;
     }
 
     void Start() {
@@ -32,13 +32,13 @@ public class IntroCamera : MonoBehaviour {
         var target = Vector3.zero;
         switch (rotType) {
             case IntroCamRotType.FORWARD:
-                target = this.initRot;
+                target = initRot;
                 break;
             case IntroCamRotType.LEFT:
-                target = this.leftRot;
+                target = leftRot;
                 break;
             case IntroCamRotType.RIGHT:
-                target = this.rightRot;
+                target = rightRot;
                 break;
         }
 
