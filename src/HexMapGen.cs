@@ -512,21 +512,21 @@ public class HexMapGen : MonoBehaviour {
 
 	int GetPreCreatedLands () {
 
-		int x = 0;
+		int count = 0;
 
 		for (int y=0; y < gridHeight; y++) {
 			
 			for (int i=0; i < gridWidth; i++) {
 				
 				if (worldCells[i,y].hexCell.cellType != MapCellType.NONE) {
-					x++;
+					count++;
 				}
 				
 			}
 			
 		}
 
-		return x;
+		return count;
 
 	}
 
